@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+
+
+namespace ObdaRio
+{
+    class WriteToLog
+    {
+        string sLogFormat;
+        string sErrorTime;
+        public WriteToLog()
+        {
+            sLogFormat = DateTime.Now.ToShortDateString().ToString() + " " + DateTime.Now.ToLongTimeString().ToString() + " ==> ";
+
+            //get year month day
+            string sYear = DateTime.Now.Year.ToString();
+            string sMonth = DateTime.Now.Month.ToString();
+            string sDay = DateTime.Now.Day.ToString();
+            sErrorTime = sYear + sMonth + sDay;
+        }
+
+        public void ErrorLog(string sErrMsg)
+        {
+            try
+            {
+
+
+                string sPathName = System.IO.Path.GetDirectoryName(
+System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName.ToString());
+                sPathName = sPathName + "\\Documents\\Log\\BackUpLogFile_" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
+
+                if (!File.Exists(sPathName))
+                {
+                    // Create a file to write to.
+                    using (StreamWriter sw = File.CreateText(sPathName))
+                        sw.Dispose();
+
+                }
+
+                File.AppendAllText(sPathName, DateTime.Now.ToString() + "=>" + sErrMsg + Environment.NewLine);
+
+
+            }
+            catch (Exception Ex)
+            {
+                System.Console.Write(Ex.Message);
+            }
+        }
+
+        public void ErrorAlertLog(string sErrMsg)
+        {
+            try
+            {
+
+
+                string sPathName = System.IO.Path.GetDirectoryName(
+System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName.ToString());
+                sPathName = sPathName + "\\Documents\\Log\\ObdaRioErrorAlertLogFile_" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
+
+                if (!File.Exists(sPathName))
+                {
+                    // Create a file to write to.
+                    using (StreamWriter sw = File.CreateText(sPathName))
+                        sw.Dispose();
+
+                }
+
+                File.AppendAllText(sPathName, DateTime.Now.ToString() + "=>" + sErrMsg + Environment.NewLine);
+
+
+            }
+            catch (Exception Ex)
+            {
+                System.Console.Write(Ex.Message);
+            }
+        }
+    }
+}
