@@ -35,7 +35,7 @@ namespace ObdaRio
 
         protected override void OnStart(string[] args)
         {
-            IniFile uploadPath = new IniFile(Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName) + "\\Documents\\UploadPath.ini");
+            IniFile uploadPath = new IniFile(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "/Documents/UploadPath.ini");
             double interval = Convert.ToInt32(string.IsNullOrEmpty(uploadPath.IniReadValue("Info", "TimeIntervalInMinute")) ? "1" : uploadPath.IniReadValue("Info", "TimeIntervalInMinute"));
             err.ErrorLog("Info - Service Started");
 
@@ -72,21 +72,19 @@ namespace ObdaRio
         {
             try
             {
-                bool exceptionCount = false;
-                string[] GetID = { };
                 err.ErrorLog("Info:- Start Mailing Method");
-                string exeFile = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+                string exeFile = System.Reflection.Assembly.GetExecutingAssembly().Location;
                 string directoryPath = Path.GetDirectoryName(exeFile);
-                directoryPath = directoryPath + "\\Documents\\PendingMail\\";
+                directoryPath = directoryPath + "/Documents/PendingMail/";
                 string backupPath = Path.GetDirectoryName(exeFile);
-                backupPath = backupPath + "\\Documents\\PendingMailBackup";
+                backupPath = backupPath + "/Documents/PendingMailBackup";
                 if (!Directory.Exists(backupPath))
                 {
                     Directory.CreateDirectory(backupPath);
                 }
 
                 string errorFilesPath = Path.GetDirectoryName(exeFile);
-                errorFilesPath = errorFilesPath + "\\Documents\\ErroneousFiles";
+                errorFilesPath = errorFilesPath + "/Documents/ErroneousFiles";
                 if (!Directory.Exists(errorFilesPath))
                 {
                     Directory.CreateDirectory(errorFilesPath);
@@ -107,6 +105,8 @@ namespace ObdaRio
                             {
                                 err.ErrorLog("Info - Fetching Data From MAIL XML");
                                 PendingMail objPendingMail = new PendingMail();
+                                bool exceptionCount = false;
+                                string[] GetID = { };
                                 if (objPendingMailList[i].ID.ToString().Contains("DNF"))
                                 {
                                     exceptionCount = true;
@@ -146,8 +146,8 @@ namespace ObdaRio
                                             {
                                                 var dateTime = Path.GetFileNameWithoutExtension(File.Name);
                                                 dateTime = dateTime + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
-                                                System.IO.File.Copy(directoryPath + File.ToString(), errorFilesPath + "\\" + dateTime, true);
-                                                System.IO.File.Delete(directoryPath + File.ToString());
+                                                System.IO.File.Copy(directoryPath + File.Name, errorFilesPath + "/" + dateTime, true);
+                                                System.IO.File.Delete(directoryPath + File.Name);
                                                 flagExceptionHandleother = false;
                                             }
                                         }
@@ -166,8 +166,8 @@ namespace ObdaRio
                                             {
                                                 var dateTime = Path.GetFileNameWithoutExtension(File.Name);
                                                 dateTime = dateTime + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
-                                                System.IO.File.Copy(directoryPath + File.ToString(), backupPath + "\\" + dateTime, true);
-                                                System.IO.File.Delete(directoryPath + File.ToString());
+                                                System.IO.File.Copy(directoryPath + File.Name, backupPath + "/" + dateTime, true);
+                                                System.IO.File.Delete(directoryPath + File.Name);
                                             }
                                             catch (Exception ex)
                                             {
@@ -229,11 +229,11 @@ namespace ObdaRio
                             }
 
                             #region Copy PendingMailRaw Files to PendingMail Folder        
-                            string exeFile1 = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+                            string exeFile1 = System.Reflection.Assembly.GetExecutingAssembly().Location;
                             string rawFilesPath = Path.GetDirectoryName(exeFile1);
-                            rawFilesPath = rawFilesPath + "\\Documents\\PendingMailRaw\\";
+                            rawFilesPath = rawFilesPath + "/Documents/PendingMailRaw/";
                             string destPath = Path.GetDirectoryName(exeFile1);
-                            destPath = destPath + "\\Documents\\PendingMail\\";
+                            destPath = destPath + "/Documents/PendingMail/";
                             err.ErrorLog("Info:- Start Moving PendingMailRaw files to PendingMail Folder ");
                             if (Directory.Exists(rawFilesPath))
                             {
@@ -247,8 +247,8 @@ namespace ObdaRio
                                         {
                                             var dateTime = Path.GetFileNameWithoutExtension(rawFile.Name);
                                             dateTime = dateTime + "_" + DateTime.Now.ToString("mmssfff") + ".xml";
-                                            System.IO.File.Copy(rawFilesPath + rawFile.ToString(), destPath + "\\" + dateTime, true);
-                                            System.IO.File.Delete(rawFilesPath + rawFile.ToString());
+                                            System.IO.File.Copy(rawFilesPath + rawFile.Name, destPath + "/" + dateTime, true);
+                                            System.IO.File.Delete(rawFilesPath + rawFile.Name);
                                         }
                                         catch (Exception ex)
                                         {
@@ -297,7 +297,7 @@ namespace ObdaRio
                 string EnableSSL = string.Empty;
                 bool enableSsl = false;
 
-                IniFile uploadPath1 = new IniFile(Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName) + "\\Documents\\UploadPath.ini");
+                IniFile uploadPath1 = new IniFile(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "/Documents/UploadPath.ini");
                 mailbody = uploadPath1.IniReadValue("Info", "ConnectionString");
                 FromMail = uploadPath1.IniReadValue("Info", "emailid");
                 noreplymail = uploadPath1.IniReadValue("Info", "noreplymail");
@@ -583,8 +583,8 @@ namespace ObdaRio
                 err.ErrorLog("WriteToPendingXML ErrorAlert Start");
                 string gmail = "";
                 string uploadPath = "";
-                uploadPath = Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName);
-                IniFile uploadPath1 = new IniFile(uploadPath + "\\Documents\\UploadPath.ini");
+                uploadPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+                IniFile uploadPath1 = new IniFile(uploadPath + "/Documents/UploadPath.ini");
                 string mailbody = uploadPath1.IniReadValue("Info", "ConnectionString");
                 gmail = uploadPath1.IniReadValue("Info", "emailid");
                 PendingMail objPendingMail = new PendingMail();
@@ -594,13 +594,13 @@ namespace ObdaRio
                 objPendingMail.MailTo = gmail;
                 objPendingMail.MailCC = "";
                 objPendingMail.MailBCC = "";
-                err.ErrorLog("WriteToPendingXML ErrorAlert MailAttachmentsPath = " + uploadPath + "\\Documents");
-                if (!String.IsNullOrEmpty(uploadPath + "\\Documents\\Log\\ObdaRioErrorAlertLogFile_" + DateTime.Now.ToString("yyyyMMdd") + ".txt"))
+                err.ErrorLog("WriteToPendingXML ErrorAlert MailAttachmentsPath = " + uploadPath + "/Documents");
+                if (!String.IsNullOrEmpty(uploadPath + "/Documents/Log/ObdaRioErrorAlertLogFile_" + DateTime.Now.ToString("yyyyMMdd") + ".txt"))
                 {
                     objPendingMail.MailBodyFormat = "HTML";
                     objPendingMail.MailImportance = "NORMAL";
                     objPendingMail.MailAs = "Attachment";
-                    objPendingMail.MailAttachmentsPath = uploadPath + "\\Documents\\Log\\ObdaRioErrorAlertLogFile_" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
+                    objPendingMail.MailAttachmentsPath = uploadPath + "/Documents/Log/ObdaRioErrorAlertLogFile_" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
                 }
                 else
                 {
@@ -614,7 +614,7 @@ namespace ObdaRio
                 objPendingMail.MailBody = "Hello, Please check attached file having issues in sending mails, please do the needful. ";
                 objPendingMail.SentOn = "";
                 objPendingMail.ZipAttachement = "";
-                if (LXml.insertXmlNode("PendingMail\\PendingMail_ErrorAlert", objPendingMail))
+                if (LXml.insertXmlNode("PendingMail/PendingMail_ErrorAlert", objPendingMail))
                 {
                     err.ErrorLog("WriteToPendingXML ErrorAlertEntry Added Successfully");
                 }
@@ -689,17 +689,17 @@ namespace ObdaRio
                             {
                                 err.ErrorLog("Info:- Whats App Sent Flag is True");
                                 LXml.deleteWHATSAPPXmlNode(objPendingWhatsapp.FilePathName, objPendingWhatsapp);
-                                LXml.insertWHATSAPPXmlNode("Sent\\", objPendingWhatsapp);
+                                LXml.insertWHATSAPPXmlNode("Sent/", objPendingWhatsapp);
                             }
                             else if (!validFlag)
                             {
-                                err.ErrorLog("Info:- Invalid Whats App Number : " + objPendingWhatsapp.Mobile.ToString() + " : ID : " + objPendingWhatsapp.ID);
+                                err.ErrorLog("Info:- Invalid Whats App Number : " + objPendingWhatsapp.Mobile + " : ID : " + objPendingWhatsapp.ID);
                                 LXml.deleteWHATSAPPXmlNode(objPendingWhatsapp.FilePathName, objPendingWhatsapp);
                             }
                             else
                             {
-                                err.ErrorLog("Info:- Whats App Message Not Sent To : " + objPendingWhatsapp.Mobile.ToString() + " : ID : " + objPendingWhatsapp.ID);
-                                LXml.insertWHATSAPPXmlNode("Not Sent\\", objPendingWhatsapp);
+                                err.ErrorLog("Info:- Whats App Message Not Sent To : " + objPendingWhatsapp.Mobile + " : ID : " + objPendingWhatsapp.ID);
+                                LXml.insertWHATSAPPXmlNode("Not Sent/", objPendingWhatsapp);
                                 LXml.deleteWHATSAPPXmlNode(objPendingWhatsapp.FilePathName, objPendingWhatsapp);
                             }
                             sendFlag = false;
@@ -763,17 +763,17 @@ namespace ObdaRio
                             {
                                 err.ErrorLog("Info:- TataTele Whats App Sent Flag is True");
                                 LXml.deleteWHATSAPPXmlNode(objPendingWhatsapp.FilePathName, objPendingWhatsapp);
-                                LXml.insertWHATSAPPXmlNode("Sent\\", objPendingWhatsapp);
+                                LXml.insertWHATSAPPXmlNode("Sent/", objPendingWhatsapp);
                             }
                             else if (!validFlag)
                             {
-                                err.ErrorLog("Info:- TataTele Invalid Whats App Number : " + objPendingWhatsapp.Mobile.ToString() + " : ID : " + objPendingWhatsapp.ID);
+                                err.ErrorLog("Info:- TataTele Invalid Whats App Number : " + objPendingWhatsapp.Mobile + " : ID : " + objPendingWhatsapp.ID);
                                 LXml.deleteWHATSAPPXmlNode(objPendingWhatsapp.FilePathName, objPendingWhatsapp);
                             }
                             else
                             {
-                                err.ErrorLog("Info:- TataTele Whats App Message Not Sent To : " + objPendingWhatsapp.Mobile.ToString() + " : ID : " + objPendingWhatsapp.ID);
-                                LXml.insertWHATSAPPXmlNode("Not Sent\\", objPendingWhatsapp);
+                                err.ErrorLog("Info:- TataTele Whats App Message Not Sent To : " + objPendingWhatsapp.Mobile + " : ID : " + objPendingWhatsapp.ID);
+                                LXml.insertWHATSAPPXmlNode("Not Sent/", objPendingWhatsapp);
                                 LXml.deleteWHATSAPPXmlNode(objPendingWhatsapp.FilePathName, objPendingWhatsapp);
                             }
                             sendFlag = false;
@@ -806,15 +806,15 @@ namespace ObdaRio
             try
             {
                 err.ErrorLog("Info:- Start zipWhatsAppMessages");
-                string exeFile = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+                string exeFile = System.Reflection.Assembly.GetExecutingAssembly().Location;
                 string uploadPath = Path.GetDirectoryName(exeFile);
-                var getfolder = new[] { uploadPath + "\\Documents\\PendingWhatsApp\\Not Sent", uploadPath + "\\Documents\\PendingWhatsApp\\Sent" };
+                var getfolder = new[] { uploadPath + "/Documents/PendingWhatsApp/Not Sent", uploadPath + "/Documents/PendingWhatsApp/Sent" };
                 for (int i = 0; i < getfolder.Length; i++)
                 {
                     if (Directory.GetFiles(getfolder[i], "*.xml").Length >= 1)
                     {
                         string date = @DateTime.Now.ToString("dd-MM-yyyy-HHmmss");
-                        string zipPath = getfolder[i] + "\\" + date + ".zip";
+                        string zipPath = getfolder[i] + "/" + date + ".zip";
                         string sPath = getfolder[i];
                         if (Directory.GetFiles(sPath, "*.xml").Length >= 1)
                         {
@@ -927,6 +927,7 @@ namespace ObdaRio
                             objPendingSMS.PendingFlag = "TRUE";
                             LXml.updateSMSXmlNode("PendingSMS", objPendingSMS);
                         }
+                        sendFlag = false;
                     }
                 }
                 else
@@ -1238,10 +1239,10 @@ namespace ObdaRio
             try
             {
                 err.ErrorLog("Info:- SendTelegram Method Start");
-                uploadPath = Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName);
+                uploadPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 if (chatid != null && msg != "" && !string.IsNullOrEmpty(Tokenid))
                 {
-                    IniFile uploadPath1 = new IniFile(uploadPath + "\\Documents\\UploadPath.ini");
+                    IniFile uploadPath1 = new IniFile(uploadPath + "/Documents/UploadPath.ini");
                     string url = uploadPath1.IniReadValue("Telegram", "URL");
                     url = url + Tokenid;
                     url = url + "/sendMessage?chat_id=" + chatid + "&text=" + msg;
@@ -1328,14 +1329,15 @@ namespace ObdaRio
                             LXml.deleteTeleNode(objPenddingTelegram.FilePathName, objPenddingTelegram);
                             objPenddingTelegram.FLAG = "TRUE";
                             objPenddingTelegram.PENDINGFLAG = "FALSE";
-                            LXml.insertteleXmlNode("Sent\\" + "TelegramSent", objPenddingTelegram);
+                            LXml.insertteleXmlNode("Sent/" + "TelegramSent", objPenddingTelegram);
                         }
                         else
                         {
                             err.ErrorLog("Info:- Telegram Not Sent");
                             objPenddingTelegram.PENDINGFLAG = "TRUE";
-                            LXml.insertteleXmlNode("NotSent\\" + "TelegramNotSent", objPenddingTelegram);
+                            LXml.insertteleXmlNode("NotSent/" + "TelegramNotSent", objPenddingTelegram);
                         }
+                        telegramFlag = false;
                     }
                 }
                 err.ErrorLog("Info:- End Executing TELEGRAM Method");
@@ -1352,7 +1354,7 @@ namespace ObdaRio
         {
             try
             {
-                IniFile uploadPath1 = new IniFile(Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName) + "\\Documents\\UploadPath.ini");
+                IniFile uploadPath1 = new IniFile(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "/Documents/UploadPath.ini");
                 string emailstatus = uploadPath1.IniReadValue("Info", "emailsmsstatus");
                 string emailServices = emailstatus.ToUpper();
                 switch (emailServices)
@@ -1996,7 +1998,8 @@ namespace ObdaRio
             public WhatsAppUser()
             {
                 WriteToLog err = new WriteToLog();
-                IniFile uploadPath1 = new IniFile(Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName) + "\\Documents\\WhatsAppData.ini");
+                IniFile uploadPath1 = new IniFile(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "/Documents/WhatsAppData.ini");
+                _WhatsappProvider = uploadPath1.IniReadValue("Setting", "WhatsappProvider");
                 if (uploadPath1.IniReadValue("Setting", "APIBASEDSENDER") != "0")
                 {
                     try
@@ -2057,7 +2060,6 @@ namespace ObdaRio
                     _namespace = uploadPath1.IniReadValue("Credentials", "namespace");
                     _Tatateleendpoint = uploadPath1.IniReadValue("TATATELE", "Tatateleendpoint");
                     _TatateleToken = uploadPath1.IniReadValue("TATATELE", "TatateleToken");
-                    _WhatsappProvider = uploadPath1.IniReadValue("Setting", "WhatsappProvider");
                     _username = uploadPath1.IniReadValue("TATATELE", "username");
                     _password = uploadPath1.IniReadValue("TATATELE", "password");
                 }
@@ -2121,7 +2123,7 @@ namespace ObdaRio
             public SMSSetting()
             {
                 WriteToLog err = new WriteToLog();
-                IniFile uploadPath1 = new IniFile(Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName) + "\\Documents\\UploadPath.ini");
+                IniFile uploadPath1 = new IniFile(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "/Documents/UploadPath.ini");
                 _url = uploadPath1.IniReadValue("SMS", "URL");
                 _apikey = uploadPath1.IniReadValue("SMS", "API_Key");
                 _senderid = uploadPath1.IniReadValue("SMS", "SenderID");

@@ -119,15 +119,15 @@ namespace ObdaRio
         /// <returns></returns>
         public List<SentMail> ReadToSentMailXml()
         {
-            string path = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
+            string path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             List<SentMail> lstSentMail = new List<SentMail>();
             try
             {
-                if (File.Exists(path + "\\Documents\\" + "MailSent.xml"))
+                if (File.Exists(path + "/Documents/" + "MailSent.xml"))
                 {
                     // read the xml file to the data list.
                     XmlDocument _xmlDoc = new XmlDocument();
-                    _xmlDoc.Load(path + "\\Documents\\" + "MailSent.xml");
+                    _xmlDoc.Load(path + "/Documents/" + "MailSent.xml");
                     XmlNodeList _nodeList = _xmlDoc.SelectNodes("/Mail");
                     foreach (XmlNode node in _nodeList)
                     {
@@ -206,14 +206,14 @@ namespace ObdaRio
         /// <returns></returns>
         public List<SmSSetting> ReadTosettings()
         {
-            string path = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
+            string path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             List<SmSSetting> lstSentMail = new List<SmSSetting>();
             try
             {
-                if (File.Exists(path + "\\Documents\\" + "Settings.xml"))
+                if (File.Exists(path + "/Documents/" + "Settings.xml"))
                 {
                     XmlDocument _xmlDoc = new XmlDocument();
-                    _xmlDoc.Load(path + "\\Documents\\" + "Settings.xml");
+                    _xmlDoc.Load(path + "/Documents/" + "Settings.xml");
                     XmlNodeList _nodeList = _xmlDoc.SelectNodes("/Setting");
                     foreach (XmlNode node in _nodeList)
                     {
@@ -265,7 +265,7 @@ namespace ObdaRio
         /// <returns></returns>
         public bool updateXmlNode(string path, PendingMail createelement)
         {
-            path = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + @"\Documents\" + path + ".xml";
+            path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"/Documents/" + path + ".xml";
             bool _return = false;
             try
             {
@@ -353,7 +353,7 @@ namespace ObdaRio
             bool _return = false;
             try
             {
-                path = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + @"\Documents\" + path + ".xml";
+                path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"/Documents/" + path + ".xml";
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.Load(path);
                 XmlNode theOptionNode = xmldoc.CreateNode(XmlNodeType.Element, "Mail", null);
@@ -421,11 +421,11 @@ namespace ObdaRio
 
             try
             {
-                string currentProcessPath = Process.GetCurrentProcess().MainModule.FileName;
+                string currentProcessPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
                 string documentfolderpath = Path.GetDirectoryName(currentProcessPath);
-                documentfolderpath = documentfolderpath + @"\Documents\PendingWhatsApp\";
+                documentfolderpath = documentfolderpath + @"/Documents/PendingWhatsApp/";
                 string path1 = Path.GetDirectoryName(currentProcessPath);
-                path1 = path1 + @"\Documents\PendingWhatsBackup";
+                path1 = path1 + @"/Documents/PendingWhatsBackup";
                 if (!Directory.Exists(path1))
                 {
 
@@ -443,12 +443,12 @@ namespace ObdaRio
 
                         try
                         {
-                            if (File.Exists(documentfolderpath + fi))
+                            if (File.Exists(documentfolderpath + fi.Name))
                             {
                                 err.ErrorLog("Info:- " + fi + " file read to list");
                                 // read the xml file to the data list and back up raw files.
                                 XmlDocument _xmlDoc = new XmlDocument();
-                                _xmlDoc.Load(documentfolderpath + fi);
+                                _xmlDoc.Load(documentfolderpath + fi.Name);
                                 XmlNodeList _nodeList = _xmlDoc.SelectNodes("/PendingWhatsApp/WHATSAPPMSG");
                                 foreach (XmlNode node in _nodeList)
                                 {
@@ -500,7 +500,7 @@ namespace ObdaRio
                                         whatsapp.SentDate = node.SelectSingleNode("SENTON").InnerText;
                                     }
 
-                                    whatsapp.FilePathName = documentfolderpath + fi;
+                                    whatsapp.FilePathName = documentfolderpath + fi.Name;
                                     lstPendingMail.Add(whatsapp);
                                 }
                                 if(fi.Name.Contains("_Raw_"))
@@ -509,7 +509,7 @@ namespace ObdaRio
                                     {
                                         string name = Path.GetFileNameWithoutExtension(fi.Name);
                                         name = name + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
-                                        File.Copy(documentfolderpath + fi, path1 + @"\" + name, true);
+                                        File.Copy(documentfolderpath + fi.Name, path1 + @"/" + name, true);
                                         err.ErrorLog("Info:- " + fi + " moved " );
                                     }
                                     catch(Exception ex)
@@ -554,11 +554,11 @@ namespace ObdaRio
         /// <returns></returns>
         public List<PendingSMS> ReadToPendingSMS()
         {
-            string currentProcessPath = Process.GetCurrentProcess().MainModule.FileName;
+            string currentProcessPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
             string documentfolderpath = Path.GetDirectoryName(currentProcessPath);
-            documentfolderpath = documentfolderpath + @"\Documents\PendingSMS\";
+            documentfolderpath = documentfolderpath + @"/Documents/PendingSMS/";
             string path1 = Path.GetDirectoryName(currentProcessPath);
-            path1 = path1 + @"\Documents\PendingSMSBackup";
+            path1 = path1 + @"/Documents/PendingSMSBackup";
             if (!Directory.Exists(path1))
             {
 
@@ -575,11 +575,11 @@ namespace ObdaRio
                 {
                     foreach (FileInfo fi in files)
                     {
-                        if (System.IO.File.Exists(documentfolderpath + fi))
+                        if (System.IO.File.Exists(documentfolderpath + fi.Name))
                         {
                             err.ErrorLog("Info:- " + fi + " file read to list");
                             XmlDocument _xmlDoc = new XmlDocument();
-                            _xmlDoc.Load(documentfolderpath + fi);
+                            _xmlDoc.Load(documentfolderpath + fi.Name);
                             XmlNodeList _nodeList = _xmlDoc.SelectNodes("/PendingSMS/SMS");
                             foreach (XmlNode node in _nodeList)
                             {
@@ -623,7 +623,7 @@ namespace ObdaRio
                                 }
 
 
-                                _mail.FilePathName = documentfolderpath + fi;
+                                _mail.FilePathName = documentfolderpath + fi.Name;
                                 lstPendingMail.Add(_mail);
                             }
                             if (fi.Name.Contains("_Raw_"))
@@ -632,8 +632,8 @@ namespace ObdaRio
                                 {
                                     string name = Path.GetFileNameWithoutExtension(fi.Name);
                                     name = name + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
-                                    File.Copy(documentfolderpath + fi, path1 + @"\" + name, true);
-                                    File.Delete(documentfolderpath + fi);
+                                    File.Copy(documentfolderpath + fi.Name, path1 + @"/" + name, true);
+                                    File.Delete(documentfolderpath + fi.Name);
                                 }
                                 catch(Exception ex)
                                 {
@@ -666,11 +666,11 @@ namespace ObdaRio
         /// <returns></returns>
         public List<PenddingTelegram> ReadToPendingTelegram()
         {
-             string currentProcessPath = Process.GetCurrentProcess().MainModule.FileName;
+             string currentProcessPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
             string documentfolderpath = Path.GetDirectoryName(currentProcessPath);
-            documentfolderpath = documentfolderpath + @"\Documents\PendingTelegram\";
+            documentfolderpath = documentfolderpath + @"/Documents/PendingTelegram/";
             string path1 = Path.GetDirectoryName(currentProcessPath);
-            path1 = path1 + @"\Documents\PendingTelegramBackup";
+            path1 = path1 + @"/Documents/PendingTelegramBackup";
             if (!Directory.Exists(path1))
             {
 
@@ -687,10 +687,10 @@ namespace ObdaRio
                 {
                     foreach (FileInfo fi in files)
                     {
-                        if (System.IO.File.Exists(documentfolderpath + fi))
+                        if (System.IO.File.Exists(documentfolderpath + fi.Name))
                         {
                             XmlDocument _xmlDoc = new XmlDocument();
-                            _xmlDoc.Load(documentfolderpath + fi);
+                            _xmlDoc.Load(documentfolderpath + fi.Name);
                             XmlNodeList _nodeList = _xmlDoc.SelectNodes("/PendingTelegram/TELEGRAM");
                             foreach (XmlNode node in _nodeList)
                             {
@@ -737,7 +737,7 @@ namespace ObdaRio
                                     _mail.CHATID = node.SelectSingleNode("CHATID").InnerText;
                                 }
 
-                                _mail.FilePathName = documentfolderpath + fi;
+                                _mail.FilePathName = documentfolderpath + fi.Name;
                                 lstPendingMail.Add(_mail);
                             }
                             
@@ -747,8 +747,8 @@ namespace ObdaRio
                                 {
                                     string name = Path.GetFileNameWithoutExtension(fi.Name);
                                     name = name + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
-                                    File.Copy(documentfolderpath + fi, path1 + @"\" + name, true);
-                                    File.Delete(documentfolderpath + fi);
+                                    File.Copy(documentfolderpath + fi.Name, path1 + @"/" + name, true);
+                                    File.Delete(documentfolderpath + fi.Name);
                                 }
                                 catch(Exception ex)
                                 {
@@ -783,7 +783,7 @@ namespace ObdaRio
         /// <returns></returns>
         public bool updateWHATSAPPXmlNode(string path, PendingWHATSAPP createelement)
         {
-            path = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + @"\Documents\" + path + ".xml";
+            path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"/Documents/" + path + ".xml";
             bool _return = false;
             try
             {
@@ -823,7 +823,7 @@ namespace ObdaRio
         /// <returns></returns>
         public bool updateSMSXmlNode(string path, PendingSMS createelement)
         {
-            path = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + @"\Documents\" + path + ".xml";
+            path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"/Documents/" + path + ".xml";
             bool _return = false;
             try
             {
@@ -862,7 +862,7 @@ namespace ObdaRio
         /// <returns></returns>
         public bool updateTELEXmlNode(string path, PenddingTelegram createelement)
         {
-            path = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + @"\Documents\" + path + ".xml";
+            path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"/Documents/" + path + ".xml";
             bool _return = false;
             try
             {
@@ -1015,9 +1015,9 @@ namespace ObdaRio
             bool _return = false;
             try
             {
-                string WhatsAppTextDoc = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
+                string WhatsAppTextDoc = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 string pendingSmsFileNameSent = string.Empty;
-                WhatsAppTextDoc = WhatsAppTextDoc + @"\Documents\PendingWhatsApp\" + path;
+                WhatsAppTextDoc = WhatsAppTextDoc + @"/Documents/PendingWhatsApp/" + path;
                 
                 if (WhatsAppTextDoc.Contains("Not"))
                 {
@@ -1062,7 +1062,7 @@ namespace ObdaRio
                 TEMPLATE.InnerText = createelement.Template;
 
                 XmlNode type = xmldoc.CreateElement("TYPE");
-                type.InnerText = createelement.Template;
+                type.InnerText = createelement.Type;
 
                 XmlNode PARAMETER = xmldoc.CreateElement("PARAMETER");
                 string param = createelement.Parameter;
@@ -1138,7 +1138,7 @@ namespace ObdaRio
             bool _return = false;
             try
             {
-                path = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + @"\Documents\" + path + ".xml";
+                path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"/Documents/" + path + ".xml";
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.Load(path);
 			
@@ -1200,7 +1200,7 @@ namespace ObdaRio
             bool _return = false;
             try
             {
-                path = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + @"\Documents\PendingTelegramBackup\" + path + ".xml";
+                path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"/Documents/PendingTelegramBackup/" + path + ".xml";
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.Load(path);
 

@@ -26,8 +26,8 @@ namespace ObdaRio
 
 
                 string sPathName = System.IO.Path.GetDirectoryName(
-System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName.ToString());
-                sPathName = sPathName + "\\Documents\\Log\\BackUpLogFile_" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
+System.Reflection.Assembly.GetExecutingAssembly().Location.ToString());
+                sPathName = sPathName + "/Documents/Log/BackUpLogFile_" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
 
                 if (!File.Exists(sPathName))
                 {
@@ -54,8 +54,8 @@ System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName.ToString());
 
 
                 string sPathName = System.IO.Path.GetDirectoryName(
-System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName.ToString());
-                sPathName = sPathName + "\\Documents\\Log\\ObdaRioErrorAlertLogFile_" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
+System.Reflection.Assembly.GetExecutingAssembly().Location.ToString());
+                sPathName = sPathName + "/Documents/Log/ObdaRioErrorAlertLogFile_" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
 
                 if (!File.Exists(sPathName))
                 {

@@ -1,0 +1,26 @@
+using System.IO;
+using Xunit;
+
+namespace ObdaRio.Tests
+{
+    public class SqlSettingsTests : ServiceTest
+    {
+        [Fact]
+        public void SmtpServerComesFromTheSettingsTableWhenConnectionStringIsSet()
+        {
+            string data = Path.Combine(Scratch, "tables.json");
+            File.WriteAllText(data, "{\"settings\": {\"columns\": [\"Id\", \"Name\"], \"rows\": [[\"SMTPUSERNAME\", \"obdario@localhost\"], " +
+                              "[\"SMTPPASSWORD\", \"obdario\"], [\"SMTPSERVER\", \"localhost\"], [\"SMTPPORTNO\", \"" + SmtpPort + "\"]]}}");
+            Settings("MAIL", connectionString: "Server=localhost," + TdsPort + ";Database=obdario;User Id=obdario;Password=obdario;Encrypt=false",
+                     smtpHost: "nowhere.invalid", smtpPort: 1);
+            StartTdsStandIn(data);
+            StartSmtpStandIn();
+            Write("PendingMail/mail.xml", "<PendingMail>" + MailXml("1", "a@example.com", "Through the settings table", "db") + "</PendingMail>");
+
+            RunCycle();
+
+            Assert.Contains("Subject: Through the settings table", Assert.Single(Mails()));
+            Assert.Contains("<ID>1</ID>", Read("MailSent.xml"));
+        }
+    }
+}
