@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -14,7 +15,8 @@ namespace ObdaRio.Tests
         public void PendingSmsReachTheGatewayForEachNumberAndStandInSMSSent()
         {
             Settings("SMS");
-            Write("PendingSMS/sms.xml", "<PendingSMS>" + SmsXml("1", "919800000001,919800000002", "Hello two") + SmsXml("2", "919800000003", "Hello one") + "</PendingSMS>");
+            Write("PendingSMS/sms.xml", "<PendingSMS>" + SmsXml("1", "919800000001,919800000002", "Hello two") + "</PendingSMS>");
+            Write("PendingSMS/SMS_Raw_1.xml", "<PendingSMS>" + SmsXml("2", "919800000003", "Hello one") + "</PendingSMS>");
 
             RunCycle();
 
@@ -27,6 +29,8 @@ namespace ObdaRio.Tests
             Assert.Contains("<FLAG>TRUE</FLAG>", sent);
             Assert.Contains("<PENDINGFLAG>FALSE</PENDINGFLAG>", sent);
             Assert.DoesNotContain("<SMS>", Read("PendingSMS/sms.xml"));
+            Assert.False(File.Exists(Path.Combine(Documents, "PendingSMS/SMS_Raw_1.xml")));
+            Assert.Single(Directory.GetFiles(Path.Combine(Documents, "PendingSMSBackup"), "SMS_Raw_1_*.xml"));
         }
 
         [Fact]

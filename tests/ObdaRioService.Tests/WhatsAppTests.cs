@@ -58,6 +58,30 @@ namespace ObdaRio.Tests
         }
 
         [Fact]
+        public void SentAndNotSentFilesOfEarlierDaysAreZipped()
+        {
+            Settings("WHATSAPP");
+            foreach (string folder in new[] { "Sent", "Not Sent" })
+            {
+                Write("PendingWhatsApp/" + folder + "/old.xml", "<WHATSAPPSent />");
+                File.SetLastWriteTime(Path.Combine(Documents, "PendingWhatsApp", folder, "old.xml"), DateTime.Today.AddDays(-2));
+                Write("PendingWhatsApp/" + folder + "/today.xml", "<WHATSAPPSent />");
+            }
+
+            RunCycle();
+
+            foreach (string folder in new[] { "Sent", "Not Sent" })
+            {
+                string path = Path.Combine(Documents, "PendingWhatsApp", folder);
+                Assert.Equal(new[] { "today.xml" }, Directory.GetFiles(path, "*.xml").Select(Path.GetFileName));
+                using (var zip = System.IO.Compression.ZipFile.OpenRead(Assert.Single(Directory.GetFiles(path, "*.zip"))))
+                {
+                    Assert.Equal("old.xml", Assert.Single(zip.Entries).Name);
+                }
+            }
+        }
+
+        [Fact]
         public void TatateleDocumentGoesThroughTheMultipartUpload()
         {
             Settings("WHATSAPP", provider: "TATATELE");
