@@ -10,7 +10,7 @@ using Newtonsoft.Json.Linq;
 namespace ObdaRio.Tests
 {
     /// <summary>
-    /// Lays out the Documents folder beside the service's exe, as the service expects it, and a scratch folder;
+    /// Lays out the Documents folder beside the service's exe afresh from the shipped one, and a scratch folder;
     /// starts and stops the stand-ins of stubs/ on the ports that the test settings name.
     /// </summary>
     public abstract class ServiceTest : IDisposable
@@ -27,19 +27,21 @@ namespace ObdaRio.Tests
             {
                 Directory.Delete(Documents, true);
             }
-            foreach (string folder in new[] { "Log", "PendingMail", "PendingSMS", "PendingTelegram", "PendingWhatsApp/Sent", "PendingWhatsApp/Not Sent",
-                                              "PendingTelegramBackup/Sent", "PendingTelegramBackup/NotSent" })
-            {
-                Directory.CreateDirectory(Path.Combine(Documents, folder));
-            }
-            Write("MailSent.xml", "<MailSent />");
-            Write("SMSSent.xml", "<SMSSent />");
-            Write("PendingSMS.xml", "<PendingSMS />");
-            Write("PendingMail/PendingMail_ErrorAlert.xml", "<PendingMail />");
-            Write("PendingTelegramBackup/Sent/TelegramSent.xml", "<TelegramSent />");
-            Write("PendingTelegramBackup/NotSent/TelegramNotSent.xml", "<TelegramNotSent />");
+            CopyFolder(Path.Combine(RepoRoot(), "src", "Documents"), Documents);
             Directory.CreateDirectory(Scratch);
-            Settings("ALL");
+        }
+
+        private static void CopyFolder(string source, string target)
+        {
+            Directory.CreateDirectory(target);
+            foreach (string file in Directory.GetFiles(source))
+            {
+                File.Copy(file, Path.Combine(target, Path.GetFileName(file)));
+            }
+            foreach (string folder in Directory.GetDirectories(source))
+            {
+                CopyFolder(folder, Path.Combine(target, Path.GetFileName(folder)));
+            }
         }
 
         /// <summary>Writes UploadPath.ini and WhatsAppData.ini pointing at the stand-ins' test ports.</summary>
@@ -108,14 +110,19 @@ namespace ObdaRio.Tests
             return Directory.Exists(delivered) ? Directory.GetFiles(delivered).Select(File.ReadAllText).ToList() : new List<string>();
         }
 
-        private static string Stub(string name)
+        private static string RepoRoot()
         {
             string dir = Path.GetDirectoryName(typeof(ServiceTest).Assembly.Location);
             while (!Directory.Exists(Path.Combine(dir, "stubs")))
             {
                 dir = Path.GetDirectoryName(dir);
             }
-            return "\"" + Path.Combine(dir, "stubs", name) + "\"";
+            return dir;
+        }
+
+        private static string Stub(string name)
+        {
+            return "\"" + Path.Combine(RepoRoot(), "stubs", name) + "\"";
         }
 
         private void Start(string arguments, int port)
