@@ -5,7 +5,7 @@ Not the real services: one small server (Python 3, standard library only) that a
 the service makes, each service under its own path prefix:
 
   /mailer/ObdaRio/MailRuleLog          mailer back end (POST JSON: id, surveyresponsecompleteddatetime)
-  /sms/SendSMS                         HTTP SMS gateway (GET with API_Key, MobileNos, Message, ...)
+  /sms/SendSMS                         HTTP SMS gateway (GET with API_Key, MobileNos of 10 to 15 digits, Message, ...)
   /telegram/bot<token>/sendMessage     Telegram Bot API (POST, chat_id and text in the query)
   /whatsapp/v1/...                     WhatsApp Business API server (users/login, contacts, media, messages)
   /tatatele/media, /tatatele/messages  Tatatele WhatsApp API
@@ -27,6 +27,7 @@ from urllib.parse import parse_qs, urlsplit
 
 BOT_TOKEN = re.compile(r"^\d+:[A-Za-z0-9_-]+$")
 WHATSAPP_NUMBER = re.compile(r"^\+\d{10,15}$")
+SMS_NUMBER = re.compile(r"^\d{10,15}$")
 
 
 class StandIn:
@@ -95,6 +96,8 @@ class Handler(BaseHTTPRequestHandler):
                 return self.reply(401, "invalid API_Key")
             if not query.get("MobileNos") or not query.get("Message"):
                 return self.reply(400, "MobileNos and Message are required")
+            if not SMS_NUMBER.match(query["MobileNos"]):
+                return self.reply(400, "invalid MobileNos")
             self.standin.record("sms", **query)
             return self.reply(200, "Message '%s' accepted for %s" % (query["Message"], query["MobileNos"]))
         if url.path == "/sender/WhatsAppData":

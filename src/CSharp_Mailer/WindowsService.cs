@@ -227,46 +227,46 @@ namespace ObdaRio
                                     }
                                 }
                             }
-
-                            #region Copy PendingMailRaw Files to PendingMail Folder        
-                            string exeFile1 = System.Reflection.Assembly.GetExecutingAssembly().Location;
-                            string rawFilesPath = Path.GetDirectoryName(exeFile1);
-                            rawFilesPath = rawFilesPath + "/Documents/PendingMailRaw/";
-                            string destPath = Path.GetDirectoryName(exeFile1);
-                            destPath = destPath + "/Documents/PendingMail/";
-                            err.ErrorLog("Info:- Start Moving PendingMailRaw files to PendingMail Folder ");
-                            if (Directory.Exists(rawFilesPath))
-                            {
-                                DirectoryInfo rawd = new DirectoryInfo(rawFilesPath);
-                                FileInfo[] RawFiles = rawd.GetFiles("*.xml");
-                                if (RawFiles != null)
-                                {
-                                    foreach (FileInfo rawFile in RawFiles)
-                                    {
-                                        try
-                                        {
-                                            var dateTime = Path.GetFileNameWithoutExtension(rawFile.Name);
-                                            dateTime = dateTime + "_" + DateTime.Now.ToString("mmssfff") + ".xml";
-                                            System.IO.File.Copy(rawFilesPath + rawFile.Name, destPath + "/" + dateTime, true);
-                                            System.IO.File.Delete(rawFilesPath + rawFile.Name);
-                                        }
-                                        catch (Exception ex)
-                                        {
-                                            err.ErrorLog("Info:-  code line 333 error while copying :: " + ex.Message + " ");
-                                        }
-
-                                    }
-                                    err.ErrorLog("Info:- End Moving PendingMailRaw files to PendingMail Folder ");
-                                }
-                            }
-                            else
-                            {
-                                err.ErrorLog("Info:- No PendingMailRaw Folder or Files"); err.ErrorLog("Info:- End No file to Move from PendingMailRaw files to PendingMail Folder ");
-                            }
-                            #endregion
                         }
                     }
                 }
+
+                #region Copy PendingMailRaw Files to PendingMail Folder        
+                string exeFile1 = System.Reflection.Assembly.GetExecutingAssembly().Location;
+                string rawFilesPath = Path.GetDirectoryName(exeFile1);
+                rawFilesPath = rawFilesPath + "/Documents/PendingMailRaw/";
+                string destPath = Path.GetDirectoryName(exeFile1);
+                destPath = destPath + "/Documents/PendingMail/";
+                err.ErrorLog("Info:- Start Moving PendingMailRaw files to PendingMail Folder ");
+                if (Directory.Exists(rawFilesPath))
+                {
+                    DirectoryInfo rawd = new DirectoryInfo(rawFilesPath);
+                    FileInfo[] RawFiles = rawd.GetFiles("*.xml");
+                    if (RawFiles != null)
+                    {
+                        foreach (FileInfo rawFile in RawFiles)
+                        {
+                            try
+                            {
+                                var dateTime = Path.GetFileNameWithoutExtension(rawFile.Name);
+                                dateTime = dateTime + "_" + DateTime.Now.ToString("mmssfff") + ".xml";
+                                System.IO.File.Copy(rawFilesPath + rawFile.Name, destPath + "/" + dateTime, true);
+                                System.IO.File.Delete(rawFilesPath + rawFile.Name);
+                            }
+                            catch (Exception ex)
+                            {
+                                err.ErrorLog("Info:-  code line 333 error while copying :: " + ex.Message + " ");
+                            }
+
+                        }
+                        err.ErrorLog("Info:- End Moving PendingMailRaw files to PendingMail Folder ");
+                    }
+                }
+                else
+                {
+                    err.ErrorLog("Info:- No PendingMailRaw Folder or Files"); err.ErrorLog("Info:- End No file to Move from PendingMailRaw files to PendingMail Folder ");
+                }
+                #endregion
                 err.ErrorLog("Info:- END Mailing Method");
             }
             catch (System.Net.Sockets.SocketException e)
@@ -318,12 +318,14 @@ namespace ObdaRio
                 {
                     string query = "select Id,Name from settings";
                     System.Data.DataTable dTable = new System.Data.DataTable();
-                    System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(mailbody);
-                    System.Data.SqlClient.SqlDataAdapter adapter = new System.Data.SqlClient.SqlDataAdapter();
-                    System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(query, conn);
-                    conn.Open();
-                    adapter.SelectCommand = cmd;
-                    adapter.Fill(dTable);
+                    using (System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(mailbody))
+                    {
+                        System.Data.SqlClient.SqlDataAdapter adapter = new System.Data.SqlClient.SqlDataAdapter();
+                        System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(query, conn);
+                        conn.Open();
+                        adapter.SelectCommand = cmd;
+                        adapter.Fill(dTable);
+                    }
 
                     int count = dTable.Rows.Count;
                     for (int t = 0; t < count; t++)
@@ -745,6 +747,7 @@ namespace ObdaRio
                             err.ErrorLog("Info - TataTele End of Fetching Data From WHATSAPP XML");
                             if (!string.IsNullOrEmpty(objPendingWhatsapp.Mobile))
                             {
+                                validFlag = true;
                                 if (objPendingWhatsapp.Type.ToLower() != "text")
                                 {
                                     if (uploadMediaTataTele(objPendingWhatsapp, whatsAppUser))
@@ -902,6 +905,8 @@ namespace ObdaRio
                         objPendingSMS.ExpiryDate = smsList[i].ExpiryDate;
                         objPendingSMS.FilePathName = smsList[i].FilePathName;
                         err.ErrorLog("Info - End of Fetching Data From SMS XML");
+                        List<string> sentMobile = new List<string>();
+                        List<string> notSentMobile = new List<string>();
                         if (!string.IsNullOrEmpty(objPendingSMS.Mobile))
                         {
                             string[] validMobileNumber = objPendingSMS.Mobile.Split(',');
@@ -909,14 +914,33 @@ namespace ObdaRio
                             {
                                 if (!string.IsNullOrEmpty(mobile))
                                 {
-                                    sendFlag = SendSMS(mobile, objPendingSMS.TemplateId, objPendingSMS.Message, smSSetting);
+                                    if (SendSMS(mobile, objPendingSMS.TemplateId, objPendingSMS.Message, smSSetting))
+                                    {
+                                        sendFlag = true;
+                                        sentMobile.Add(mobile);
+                                    }
+                                    else
+                                    {
+                                        notSentMobile.Add(mobile);
+                                    }
                                 }
                             }
                         }
                         if (sendFlag)
                         {
                             err.ErrorLog("Info:- SMS Flag is True");
-                            LXml.deleteSMSXmlNode(objPendingSMS.FilePathName, objPendingSMS);
+                            if (notSentMobile.Count == 0)
+                            {
+                                LXml.deleteSMSXmlNode(objPendingSMS.FilePathName, objPendingSMS);
+                            }
+                            else
+                            {
+                                //the numbers not sent stay pending, the sent ones are recorded in SMSSent
+                                objPendingSMS.Mobile = string.Join(",", notSentMobile);
+                                objPendingSMS.PendingFlag = "TRUE";
+                                LXml.updateSMSXmlNode("PendingSMS/" + Path.GetFileNameWithoutExtension(objPendingSMS.FilePathName), objPendingSMS);
+                                objPendingSMS.Mobile = string.Join(",", sentMobile);
+                            }
                             objPendingSMS.Flag = "TRUE";
                             objPendingSMS.PendingFlag = "FALSE";
                             LXml.insertSMSXmlNode("SMSSent", objPendingSMS);
@@ -1197,7 +1221,7 @@ namespace ObdaRio
                 string SMSAPI = smSSetting.URL + "?API_Key=" + smSSetting.ApiKey;
                 if (valideMbNo != null && msg != "")
                 {
-                    SMSAPI = SMSAPI + "&Message=" + msg;
+                    SMSAPI = SMSAPI + "&Message=" + Uri.EscapeDataString(msg);
                     SMSAPI = SMSAPI + "&SenderID=" + smSSetting.SenderID + "&RouteId=" + smSSetting.RouteId;
                     SMSAPI = SMSAPI + "&MobileNos=" + valideMbNo;
                     SMSAPI = SMSAPI + "&SMSContentType=" + smSSetting.SMSContentType + "&ScheduleDate=" + DateTime.Today.ToString("dd-MMM-yyyy");
@@ -1245,7 +1269,7 @@ namespace ObdaRio
                     IniFile uploadPath1 = new IniFile(uploadPath + "/Documents/UploadPath.ini");
                     string url = uploadPath1.IniReadValue("Telegram", "URL");
                     url = url + Tokenid;
-                    url = url + "/sendMessage?chat_id=" + chatid + "&text=" + msg;
+                    url = url + "/sendMessage?chat_id=" + chatid + "&text=" + Uri.EscapeDataString(msg);
                     System.Net.ServicePointManager.Expect100Continue = true;
                     System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                     HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
@@ -2060,8 +2084,11 @@ namespace ObdaRio
                     _namespace = uploadPath1.IniReadValue("Credentials", "namespace");
                     _Tatateleendpoint = uploadPath1.IniReadValue("TATATELE", "Tatateleendpoint");
                     _TatateleToken = uploadPath1.IniReadValue("TATATELE", "TatateleToken");
-                    _username = uploadPath1.IniReadValue("TATATELE", "username");
-                    _password = uploadPath1.IniReadValue("TATATELE", "password");
+                    if (_WhatsappProvider == "TATATELE")
+                    {
+                        _username = uploadPath1.IniReadValue("TATATELE", "username");
+                        _password = uploadPath1.IniReadValue("TATATELE", "password");
+                    }
                 }
             }
 

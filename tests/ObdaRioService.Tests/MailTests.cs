@@ -73,19 +73,22 @@ namespace ObdaRio.Tests
         }
 
         [Fact]
-        public void SentRawFileGoesToPendingMailBackupAndPendingMailRawFilesMoveIn()
+        public void PendingMailRawFilesMoveInWithNoMailPendingAndGoToPendingMailBackupOnceSent()
         {
-            Write("PendingMail/Pending_Raw_2.xml", "<PendingMail>" + MailXml("6", "a@example.com", "Raw", "raw body") + "</PendingMail>");
             Directory.CreateDirectory(Path.Combine(Documents, "PendingMailRaw"));
             Write("PendingMailRaw/Later_Raw_3.xml", "<PendingMail>" + MailXml("7", "b@example.com", "Later", "later body") + "</PendingMail>");
 
             RunCycle();
 
-            Assert.Contains("Subject: Raw", Assert.Single(Mails()));
-            Assert.False(File.Exists(Path.Combine(Documents, "PendingMail/Pending_Raw_2.xml")));
-            Assert.Single(Directory.GetFiles(Path.Combine(Documents, "PendingMailBackup"), "Pending_Raw_2_*.xml"));
+            Assert.Empty(Mails());
             Assert.Empty(Directory.GetFiles(Path.Combine(Documents, "PendingMailRaw")));
             Assert.Single(Directory.GetFiles(Path.Combine(Documents, "PendingMail"), "Later_Raw_3_*.xml"));
+
+            RunCycle();
+
+            Assert.Contains("Subject: Later", Assert.Single(Mails()));
+            Assert.Empty(Directory.GetFiles(Path.Combine(Documents, "PendingMail"), "Later_Raw_3_*.xml"));
+            Assert.Single(Directory.GetFiles(Path.Combine(Documents, "PendingMailBackup"), "Later_Raw_3_*.xml"));
         }
     }
 }

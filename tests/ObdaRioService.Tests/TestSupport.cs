@@ -55,12 +55,22 @@ namespace ObdaRio.Tests
                   "[Telegram]\nURL=" + http + "/telegram/bot\n");
             Write("WhatsAppData.ini", "[Setting]\nAPIBASEDSENDER=" + apiBasedSender + "\nFETCHSENDERAPI=" + http + "/sender/WhatsAppData\nWhatsappProvider=" + provider + "\n" +
                   "[Credentials]\nusername=obdario\npassword=obdario\nendpoint=" + (credentialsEndpoint ?? http + "/whatsapp") + "\nnamespace=obdario_namespace\n" +
-                  "[TATATELE]\nTatateleendpoint=" + http + "/tatatele\nTatateleToken=obdario-tatatele-token\nusername=obdario\npassword=obdario\n");
+                  "[TATATELE]\nTatateleendpoint=" + http + "/tatatele\nTatateleToken=obdario-tatatele-token\nusername=tatatele\npassword=tatatele\n");
         }
 
         protected void Write(string relativePath, string content)
         {
             File.WriteAllText(Path.Combine(Documents, relativePath), content);
+        }
+
+        /// <summary>Writes two files into a pending folder, the incomplete content into the one that the folder lists first.</summary>
+        protected void WriteIncompleteFirst(string folder, string incomplete, string complete)
+        {
+            Write(folder + "/x1.xml", "");
+            Write(folder + "/x2.xml", "");
+            FileInfo[] listed = new DirectoryInfo(Path.Combine(Documents, folder)).GetFiles("x*.xml");
+            File.WriteAllText(listed[0].FullName, incomplete);
+            File.WriteAllText(listed[1].FullName, complete);
         }
 
         protected string Read(string relativePath)

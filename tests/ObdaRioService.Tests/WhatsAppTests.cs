@@ -20,7 +20,7 @@ namespace ObdaRio.Tests
             Settings("WHATSAPP");
             string picture = Path.Combine(Scratch, "picture.png");
             File.WriteAllBytes(picture, new byte[] { 137, 80, 78, 71 });
-            Write("PendingWhatsApp/wa.xml", "<PendingWhatsApp>" + WhatsAppXml("1", "919800000001", "greeting", "text", "<P1>Ann</P1><P2>Monday</P2>") +
+            Write("PendingWhatsApp/wa.xml", "<PendingWhatsApp>" + WhatsAppXml("1", "919800000001", "greeting", "text", "<P1>Ann, \"the text\": type</P1><P2>Monday</P2>") +
                   WhatsAppXml("2", "919800000002", "picture", "image", path: picture, fileName: "picture.png") + "</PendingWhatsApp>");
 
             RunCycle();
@@ -29,12 +29,13 @@ namespace ObdaRio.Tests
             Assert.Equal(2, messages.Count);
             var text = messages.Single(m => (string)m["to"] == "919800000001");
             Assert.Equal("greeting", (string)text["template"]["name"]);
-            Assert.Equal(new[] { "Ann", "Monday" }, text["template"]["components"][0]["parameters"].Select(p => (string)p["text"]));
+            Assert.Equal(new[] { "Ann, \"the text\": type", "Monday" }, text["template"]["components"][0]["parameters"].Select(p => (string)p["text"]));
             var image = messages.Single(m => (string)m["to"] == "919800000002");
             Assert.False(string.IsNullOrEmpty((string)image["template"]["components"][0]["parameters"][0]["image"]["id"]));
             string sent = Read("PendingWhatsApp/Sent/WHATSAPPSent_" + Today + ".xml");
             Assert.Contains("<TEMPLATE>greeting</TEMPLATE>\n    <TYPE>text</TYPE>", sent.Replace("\r", ""));
             Assert.Contains("<TEMPLATE>picture</TEMPLATE>\n    <TYPE>image</TYPE>", sent.Replace("\r", ""));
+            Assert.Contains("<PARAM1>Ann, \"the text\": type</PARAM1>", sent);
             Assert.DoesNotContain("<WHATSAPPMSG>", Read("PendingWhatsApp/wa.xml"));
         }
 
@@ -87,7 +88,8 @@ namespace ObdaRio.Tests
             Settings("WHATSAPP", provider: "TATATELE");
             string document = Path.Combine(Scratch, "invoice.pdf");
             File.WriteAllText(document, "%PDF-1.4 invoice");
-            Write("PendingWhatsApp/wa.xml", "<PendingWhatsApp>" + WhatsAppXml("1", "919800000001", "invoice", "document", "<P1>42</P1>", document, "invoice.pdf") + "</PendingWhatsApp>");
+            Write("PendingWhatsApp/wa.xml", "<PendingWhatsApp>" + WhatsAppXml("1", "919800000001", "invoice", "document", "<P1>42</P1>", document, "invoice.pdf") +
+                  WhatsAppXml("2", "919800000002", "invoice", "document", "<P1>43</P1>", Path.Combine(Scratch, "absent.pdf"), "absent.pdf") + "</PendingWhatsApp>");
 
             RunCycle();
 
@@ -98,6 +100,17 @@ namespace ObdaRio.Tests
             Assert.Equal((string)upload["id"], (string)message["template"]["components"][0]["parameters"][0]["document"]["id"]);
             Assert.Equal("42", (string)message["template"]["components"][1]["parameters"][0]["text"]);
             Assert.Contains("<TYPE>document</TYPE>", Read("PendingWhatsApp/Sent/WHATSAPPSent_" + Today + ".xml"));
+            Assert.Contains("<SMSID>2</SMSID>", Read("PendingWhatsApp/Not Sent/NotSentWHATSAPP_" + Today + ".xml"));
+        }
+
+        [Fact]
+        public void UpdateChangesTheEntryOfAPendingWhatsAppFile()
+        {
+            Write("PendingWhatsApp/wa.xml", "<PendingWhatsApp>" + WhatsAppXml("1", "919800000001", "greeting", "text") + "</PendingWhatsApp>");
+
+            Assert.True(new ImportXmlData().updateWHATSAPPXmlNode("PendingWhatsApp/wa", new PendingWHATSAPP { ID = "1", Mobile = "919800000009", Template = "greeting" }));
+
+            Assert.Contains("<MOBILE>919800000009</MOBILE>", Read("PendingWhatsApp/wa.xml"));
         }
 
         [Fact]

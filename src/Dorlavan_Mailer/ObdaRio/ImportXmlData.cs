@@ -481,7 +481,7 @@ namespace ObdaRio
                                         foreach (XmlNode x1 in childNodes)
                                         {
                                             string type = "{" + @"""type"": ""text""," + "";
-                                            strParamenter += type + @"""text"": """ + x1.InnerText + @"""},";
+                                            strParamenter += type + @"""text"": " + Newtonsoft.Json.JsonConvert.ToString(x1.InnerText) + "},";
                                         }
                                         string s1 = strParamenter.Remove(strParamenter.Length - 1, 1);
                                         s1 += "]";
@@ -575,79 +575,86 @@ namespace ObdaRio
                 {
                     foreach (FileInfo fi in files)
                     {
-                        if (System.IO.File.Exists(documentfolderpath + fi.Name))
+                        try
                         {
-                            err.ErrorLog("Info:- " + fi + " file read to list");
-                            XmlDocument _xmlDoc = new XmlDocument();
-                            _xmlDoc.Load(documentfolderpath + fi.Name);
-                            XmlNodeList _nodeList = _xmlDoc.SelectNodes("/PendingSMS/SMS");
-                            foreach (XmlNode node in _nodeList)
+                            if (System.IO.File.Exists(documentfolderpath + fi.Name))
                             {
-                                PendingSMS _mail = new PendingSMS();
+                                err.ErrorLog("Info:- " + fi + " file read to list");
+                                XmlDocument _xmlDoc = new XmlDocument();
+                                _xmlDoc.Load(documentfolderpath + fi.Name);
+                                XmlNodeList _nodeList = _xmlDoc.SelectNodes("/PendingSMS/SMS");
+                                foreach (XmlNode node in _nodeList)
+                                {
+                                    PendingSMS _mail = new PendingSMS();
 
-                                if (node.SelectSingleNode("SMSID").InnerText != "")
-                                {
-                                    _mail.ID = node.SelectSingleNode("SMSID").InnerText;
-                                }
-                                if (node.SelectSingleNode("MOBILE").InnerText != "")
-                                {
-                                    _mail.Mobile = node.SelectSingleNode("MOBILE").InnerText;
-                                }
-                                if (node.SelectSingleNode("MSG").InnerText != "")
-                                {
-                                    _mail.Message = node.SelectSingleNode("MSG").InnerText;
-                                }
-                                if (node.SelectSingleNode("TemplateId").InnerText != "")
-                                {
-                                    _mail.TemplateId = node.SelectSingleNode("TemplateId").InnerText;
-                                }
-                                if (node.SelectSingleNode("FLAG").InnerText != "")
-                                {
-                                    _mail.Flag = node.SelectSingleNode("FLAG").InnerText;
-                                }
-                                if (node.SelectSingleNode("DATE").InnerText != "")
-                                {
-                                    _mail.Date = node.SelectSingleNode("DATE").InnerText;
-                                }
-                                if (node.SelectSingleNode("SCHEDULERDATE").InnerText != "")
-                                {
-                                    _mail.SchedulerDt = node.SelectSingleNode("SCHEDULERDATE").InnerText;
-                                }
-                                if (node.SelectSingleNode("PENDINGFLAG").InnerText != "")
-                                {
-                                    _mail.PendingFlag = node.SelectSingleNode("PENDINGFLAG").InnerText;
-                                }
-                                if (node.SelectSingleNode("EXPIRYDATE").InnerText != "")
-                                {
-                                    _mail.ExpiryDate = node.SelectSingleNode("EXPIRYDATE").InnerText;
-                                }
+                                    if (node.SelectSingleNode("SMSID").InnerText != "")
+                                    {
+                                        _mail.ID = node.SelectSingleNode("SMSID").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("MOBILE").InnerText != "")
+                                    {
+                                        _mail.Mobile = node.SelectSingleNode("MOBILE").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("MSG").InnerText != "")
+                                    {
+                                        _mail.Message = node.SelectSingleNode("MSG").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("TemplateId").InnerText != "")
+                                    {
+                                        _mail.TemplateId = node.SelectSingleNode("TemplateId").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("FLAG").InnerText != "")
+                                    {
+                                        _mail.Flag = node.SelectSingleNode("FLAG").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("DATE").InnerText != "")
+                                    {
+                                        _mail.Date = node.SelectSingleNode("DATE").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("SCHEDULERDATE").InnerText != "")
+                                    {
+                                        _mail.SchedulerDt = node.SelectSingleNode("SCHEDULERDATE").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("PENDINGFLAG").InnerText != "")
+                                    {
+                                        _mail.PendingFlag = node.SelectSingleNode("PENDINGFLAG").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("EXPIRYDATE").InnerText != "")
+                                    {
+                                        _mail.ExpiryDate = node.SelectSingleNode("EXPIRYDATE").InnerText;
+                                    }
 
 
-                                _mail.FilePathName = documentfolderpath + fi.Name;
-                                lstPendingMail.Add(_mail);
+                                    _mail.FilePathName = documentfolderpath + fi.Name;
+                                    lstPendingMail.Add(_mail);
+                                }
+                                if (fi.Name.Contains("_Raw_"))
+                                {
+                                    try
+                                    {
+                                        string name = Path.GetFileNameWithoutExtension(fi.Name);
+                                        name = name + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
+                                        File.Copy(documentfolderpath + fi.Name, path1 + @"/" + name, true);
+                                        File.Delete(documentfolderpath + fi.Name);
+                                    }
+                                    catch(Exception ex)
+                                    {
+                                        err.ErrorLog("Info:- code line 149 error while copying :: " + ex.Message + " ");
+                                        continue;
+                                    }
+
+                                }
+
                             }
-                            if (fi.Name.Contains("_Raw_"))
+
+                            else
                             {
-                                try
-                                {
-                                    string name = Path.GetFileNameWithoutExtension(fi.Name);
-                                    name = name + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
-                                    File.Copy(documentfolderpath + fi.Name, path1 + @"/" + name, true);
-                                    File.Delete(documentfolderpath + fi.Name);
-                                }
-                                catch(Exception ex)
-                                {
-                                    err.ErrorLog("Info:- code line 149 error while copying :: " + ex.Message + " ");
-                                    continue;
-                                }
-
+                                err.ErrorLog("Info:- " + documentfolderpath + fi + " does not exists");
                             }
-
                         }
-
-                        else
+                        catch (Exception ex)
                         {
-                            err.ErrorLog("Info:- " + documentfolderpath + fi + " does not exists");
+                            err.ErrorLog("Exception(ReadToPendingSMS) error in file reading file name :" + fi + " " + ex.ToString());
                         }
                     }
                 }
@@ -687,82 +694,89 @@ namespace ObdaRio
                 {
                     foreach (FileInfo fi in files)
                     {
-                        if (System.IO.File.Exists(documentfolderpath + fi.Name))
+                        try
                         {
-                            XmlDocument _xmlDoc = new XmlDocument();
-                            _xmlDoc.Load(documentfolderpath + fi.Name);
-                            XmlNodeList _nodeList = _xmlDoc.SelectNodes("/PendingTelegram/TELEGRAM");
-                            foreach (XmlNode node in _nodeList)
+                            if (System.IO.File.Exists(documentfolderpath + fi.Name))
                             {
-                                PenddingTelegram _mail = new PenddingTelegram();
+                                XmlDocument _xmlDoc = new XmlDocument();
+                                _xmlDoc.Load(documentfolderpath + fi.Name);
+                                XmlNodeList _nodeList = _xmlDoc.SelectNodes("/PendingTelegram/TELEGRAM");
+                                foreach (XmlNode node in _nodeList)
+                                {
+                                    PenddingTelegram _mail = new PenddingTelegram();
 
-                                if (node.SelectSingleNode("TelegramID").InnerText != "")
-                                {
-                                    _mail.TelegramID = node.SelectSingleNode("TelegramID").InnerText;
-                                }
-                                if (node.SelectSingleNode("MOBILE").InnerText != "")
-                                {
-                                    _mail.MOBILE = node.SelectSingleNode("MOBILE").InnerText;
-                                }
-                                if (node.SelectSingleNode("MESSAGE").InnerText != "")
-                                {
-                                    _mail.MESSAGE = node.SelectSingleNode("MESSAGE").InnerText;
-                                }
-                                if (node.SelectSingleNode("FLAG").InnerText != "")
-                                {
-                                    _mail.FLAG = node.SelectSingleNode("FLAG").InnerText;
-                                }
-                                if (node.SelectSingleNode("DATE").InnerText != "")
-                                {
-                                    _mail.DATE = node.SelectSingleNode("DATE").InnerText;
-                                }
-                                if (node.SelectSingleNode("SCHEDULERDATE").InnerText != "")
-                                {
-                                    _mail.SCHEDULERDATE = node.SelectSingleNode("SCHEDULERDATE").InnerText;
-                                }
-                                if (node.SelectSingleNode("PENDINGFLAG").InnerText != "")
-                                {
-                                    _mail.PENDINGFLAG = node.SelectSingleNode("PENDINGFLAG").InnerText;
-                                }
-                                if (node.SelectSingleNode("EXPIRYDATE").InnerText != "")
-                                {
-                                    _mail.EXPIRYDATE = node.SelectSingleNode("EXPIRYDATE").InnerText;
-                                }
-                                if (node.SelectSingleNode("TOKENID").InnerText != "")
-                                {
-                                    _mail.TOKENID = node.SelectSingleNode("TOKENID").InnerText;
-                                }
-                                if (node.SelectSingleNode("CHATID").InnerText != "")
-                                {
-                                    _mail.CHATID = node.SelectSingleNode("CHATID").InnerText;
-                                }
+                                    if (node.SelectSingleNode("TelegramID").InnerText != "")
+                                    {
+                                        _mail.TelegramID = node.SelectSingleNode("TelegramID").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("MOBILE").InnerText != "")
+                                    {
+                                        _mail.MOBILE = node.SelectSingleNode("MOBILE").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("MESSAGE").InnerText != "")
+                                    {
+                                        _mail.MESSAGE = node.SelectSingleNode("MESSAGE").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("FLAG").InnerText != "")
+                                    {
+                                        _mail.FLAG = node.SelectSingleNode("FLAG").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("DATE").InnerText != "")
+                                    {
+                                        _mail.DATE = node.SelectSingleNode("DATE").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("SCHEDULERDATE").InnerText != "")
+                                    {
+                                        _mail.SCHEDULERDATE = node.SelectSingleNode("SCHEDULERDATE").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("PENDINGFLAG").InnerText != "")
+                                    {
+                                        _mail.PENDINGFLAG = node.SelectSingleNode("PENDINGFLAG").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("EXPIRYDATE").InnerText != "")
+                                    {
+                                        _mail.EXPIRYDATE = node.SelectSingleNode("EXPIRYDATE").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("TOKENID").InnerText != "")
+                                    {
+                                        _mail.TOKENID = node.SelectSingleNode("TOKENID").InnerText;
+                                    }
+                                    if (node.SelectSingleNode("CHATID").InnerText != "")
+                                    {
+                                        _mail.CHATID = node.SelectSingleNode("CHATID").InnerText;
+                                    }
 
-                                _mail.FilePathName = documentfolderpath + fi.Name;
-                                lstPendingMail.Add(_mail);
-                            }
+                                    _mail.FilePathName = documentfolderpath + fi.Name;
+                                    lstPendingMail.Add(_mail);
+                                }
                             
-                            if (fi.Name.Contains("_Raw_"))
-                            {
-                                try
+                                if (fi.Name.Contains("_Raw_"))
                                 {
-                                    string name = Path.GetFileNameWithoutExtension(fi.Name);
-                                    name = name + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
-                                    File.Copy(documentfolderpath + fi.Name, path1 + @"/" + name, true);
-                                    File.Delete(documentfolderpath + fi.Name);
-                                }
-                                catch(Exception ex)
-                                {
-                                    err.ErrorLog("Info:- code line 149 error while copying :: " + ex.Message + " ");
-                                    continue;
+                                    try
+                                    {
+                                        string name = Path.GetFileNameWithoutExtension(fi.Name);
+                                        name = name + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
+                                        File.Copy(documentfolderpath + fi.Name, path1 + @"/" + name, true);
+                                        File.Delete(documentfolderpath + fi.Name);
+                                    }
+                                    catch(Exception ex)
+                                    {
+                                        err.ErrorLog("Info:- code line 149 error while copying :: " + ex.Message + " ");
+                                        continue;
+                                    }
+
                                 }
 
                             }
 
+                            else
+                            {
+                                err.ErrorLog("Info:- " + documentfolderpath + fi + " does not exists");
+                            }
                         }
-
-                        else
+                        catch (Exception ex)
                         {
-                            err.ErrorLog("Info:- " + documentfolderpath + fi + " does not exists");
+                            err.ErrorLog("Exception(ReadToPendingTeleGram) error in file reading file name :" + fi + " " + ex.ToString());
                         }
                     }
                 }
@@ -789,7 +803,7 @@ namespace ObdaRio
             {
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.Load(path);
-                XmlNodeList nodelist = xmldoc.SelectNodes("//PendingMail//WHATSAPPMSG");
+                XmlNodeList nodelist = xmldoc.SelectNodes("//PendingWhatsApp//WHATSAPPMSG");
                 foreach (XmlElement node in nodelist)
                 {
                     if (node.SelectSingleNode("SMSID").InnerText == createelement.ID)
@@ -1066,21 +1080,9 @@ namespace ObdaRio
 
                 XmlNode PARAMETER = xmldoc.CreateElement("PARAMETER");
                 string param = createelement.Parameter;
-                string[] parameterToSplitops = new[] { "\"", "{", "}", ":", "[", "]", "type", "text" };
                 if (param != null)
                 {
-                    for (int i = 0; i < parameterToSplitops.Length; i++)
-                    {
-                        if (param.Contains(parameterToSplitops[i]))
-                        {
-                            param = param.Replace(parameterToSplitops[i], "");
-                        }
-                    }
-                    param = param.Trim();
-                }
-                if (param != null)
-                {
-                    string[] array = param.Split(',');
+                    string[] array = Newtonsoft.Json.Linq.JArray.Parse(param).Select(x => (string)x["text"]).ToArray();
                     array = array.Where(x => !string.IsNullOrEmpty(x)).ToArray();
                     for (int i = 0; i < array.Length; i++)
                     {
