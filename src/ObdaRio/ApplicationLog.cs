@@ -10,7 +10,7 @@ namespace ObdaRio
         string sErrorTime;
         public WriteToLog()
         {
-            sLogFormat = DateTime.Now.ToShortDateString().ToString() + " " + DateTime.Now.ToLongTimeString().ToString() + " ==> ";
+            sLogFormat = DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToLongTimeString() + " ==> ";
 
             //get year month day
             string sYear = DateTime.Now.Year.ToString();
@@ -26,7 +26,7 @@ namespace ObdaRio
 
 
                 string sPathName = System.IO.Path.GetDirectoryName(
-System.Reflection.Assembly.GetExecutingAssembly().Location.ToString());
+System.Reflection.Assembly.GetExecutingAssembly().Location);
                 sPathName = sPathName + "/Documents/Log/BackUpLogFile_" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
 
                 if (!File.Exists(sPathName))
@@ -54,7 +54,7 @@ System.Reflection.Assembly.GetExecutingAssembly().Location.ToString());
 
 
                 string sPathName = System.IO.Path.GetDirectoryName(
-System.Reflection.Assembly.GetExecutingAssembly().Location.ToString());
+System.Reflection.Assembly.GetExecutingAssembly().Location);
                 sPathName = sPathName + "/Documents/Log/ObdaRioErrorAlertLogFile_" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
 
                 if (!File.Exists(sPathName))

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -480,7 +479,7 @@ namespace ObdaRio
                                         string strParamenter = "[";
                                         foreach (XmlNode x1 in childNodes)
                                         {
-                                            string type = "{" + @"""type"": ""text""," + "";
+                                            string type = "{" + @"""type"": ""text"",";
                                             strParamenter += type + @"""text"": " + Newtonsoft.Json.JsonConvert.ToString(x1.InnerText) + "},";
                                         }
                                         string s1 = strParamenter.Remove(strParamenter.Length - 1, 1);

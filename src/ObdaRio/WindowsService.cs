@@ -1,4 +1,3 @@
-using ObdaRio;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -47,9 +46,6 @@ namespace ObdaRio
         private void timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             err.ErrorLog("Info - Check time Elapsed");            
-            DateTime time = DateTime.Today;
-            time = time.AddHours(9);
-            time.AddMinutes(48);
             if (DateTime.Now >= _lastRun)
             {
                 _timer.Stop();
@@ -61,7 +57,7 @@ namespace ObdaRio
                 }
                 catch (Exception ex)
                 {
-                    err.ErrorLog("Exception(timer_Elapsed) - " + (ex == null ? null : ex.ToString()));
+                    err.ErrorLog("Exception(timer_Elapsed) - " + ex.ToString());
                 }
                 _lastRun = DateTime.Now;
                 _timer.Start();
@@ -107,7 +103,7 @@ namespace ObdaRio
                                 PendingMail objPendingMail = new PendingMail();
                                 bool exceptionCount = false;
                                 string[] GetID = { };
-                                if (objPendingMailList[i].ID.ToString().Contains("DNF"))
+                                if (objPendingMailList[i].ID.Contains("DNF"))
                                 {
                                     exceptionCount = true;
                                     GetID = objPendingMailList[i].ID.Split('_');
@@ -232,10 +228,9 @@ namespace ObdaRio
                 }
 
                 #region Copy PendingMailRaw Files to PendingMail Folder        
-                string exeFile1 = System.Reflection.Assembly.GetExecutingAssembly().Location;
-                string rawFilesPath = Path.GetDirectoryName(exeFile1);
+                string rawFilesPath = Path.GetDirectoryName(exeFile);
                 rawFilesPath = rawFilesPath + "/Documents/PendingMailRaw/";
-                string destPath = Path.GetDirectoryName(exeFile1);
+                string destPath = Path.GetDirectoryName(exeFile);
                 destPath = destPath + "/Documents/PendingMail/";
                 err.ErrorLog("Info:- Start Moving PendingMailRaw files to PendingMail Folder ");
                 if (Directory.Exists(rawFilesPath))
@@ -532,7 +527,7 @@ namespace ObdaRio
                 {
 
                     err.ErrorLog("SocketException caught!");
-                    err.ErrorLog("Message :" + socketException.Message.ToString());
+                    err.ErrorLog("Message :" + socketException.Message);
                     err.ErrorLog("Error Code :" + socketException.ErrorCode);
                     err.ErrorLog("Socket Error Code :" + socketException.SocketErrorCode.ToString());
                     err.ErrorLog("Stack Trace :" + socketException.StackTrace.ToString());
@@ -587,7 +582,6 @@ namespace ObdaRio
                 string uploadPath = "";
                 uploadPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 IniFile uploadPath1 = new IniFile(uploadPath + "/Documents/UploadPath.ini");
-                string mailbody = uploadPath1.IniReadValue("Info", "ConnectionString");
                 gmail = uploadPath1.IniReadValue("Info", "emailid");
                 PendingMail objPendingMail = new PendingMail();
                 objPendingMail.ID = "1";
@@ -816,7 +810,7 @@ namespace ObdaRio
                 {
                     if (Directory.GetFiles(getfolder[i], "*.xml").Length >= 1)
                     {
-                        string date = @DateTime.Now.ToString("dd-MM-yyyy-HHmmss");
+                        string date = DateTime.Now.ToString("dd-MM-yyyy-HHmmss");
                         string zipPath = getfolder[i] + "/" + date + ".zip";
                         string sPath = getfolder[i];
                         if (Directory.GetFiles(sPath, "*.xml").Length >= 1)
@@ -826,13 +820,12 @@ namespace ObdaRio
                                 foreach (string f in Directory.EnumerateFiles(sPath, "*.xml"))
                                 {
                                     System.IO.FileInfo file = new System.IO.FileInfo(f);
-                                    if (file.CreationTime.AddDays(0) <= DateTime.Today)
+                                    if (file.CreationTime <= DateTime.Today)
                                     {
                                         newFile.CreateEntryFromFile(f, Path.GetFileName(f));
                                         file.Delete();
                                     }
                                 }
-                                newFile.Dispose();
                             }
                         }
                     }
@@ -989,7 +982,6 @@ namespace ObdaRio
                         httpWebRequest.Method = "POST";
                         httpWebRequest.ContentType = "application/json";
                         httpWebRequest.Headers.Add("Authorization", "Bearer " + whatsAppUser.AuthToken);
-                        Newtonsoft.Json.Linq.JObject obj1 = new Newtonsoft.Json.Linq.JObject();
                         using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                         {
                             Newtonsoft.Json.Linq.JObject obj = Newtonsoft.Json.Linq.JObject.Parse("{\"contacts\": [\"+" + objPendingWhatsapp.Mobile.ToString() + "\"]}");
@@ -1112,7 +1104,6 @@ namespace ObdaRio
                     httpWebRequest.Method = "POST";
                     httpWebRequest.ContentType = "application/json";
                     httpWebRequest.Headers.Add("Authorization", "Bearer " + whatsAppUser.AuthToken);
-                    Newtonsoft.Json.Linq.JObject obj = new Newtonsoft.Json.Linq.JObject();
                     using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                     {
                         string templateContactMessage = "";
@@ -1170,7 +1161,6 @@ namespace ObdaRio
                     httpWebRequest.Method = "POST";
                     httpWebRequest.ContentType = "application/json";
                     httpWebRequest.Headers.Add("Authorization", "Bearer " + whatsAppUser.AuthToken);
-                    Newtonsoft.Json.Linq.JObject obj = new Newtonsoft.Json.Linq.JObject();
                     using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                     {
                         string templateContactMessage = "";
@@ -1234,7 +1224,6 @@ namespace ObdaRio
                         string readResponse = sr.ReadToEnd();
                         if (!String.IsNullOrEmpty(readResponse))
                         {
-                            string dateTime = DateTime.Now.ToString("dd-MM-yyyy hh:mm:ss tt");
                             result = true;
                         }
                     }
@@ -1280,7 +1269,6 @@ namespace ObdaRio
                         string readResponse = sr.ReadToEnd();
                         if (readResponse.Contains("true"))
                         {
-                            string dateTime = DateTime.Now.ToString("dd-MM-yyyy hh:mm:ss tt");
                             result = true;
                         }
                     }
@@ -1463,7 +1451,6 @@ namespace ObdaRio
                     httpWebRequest.Method = "POST";
                     httpWebRequest.ContentType = "application/json";
                     httpWebRequest.Headers.Add("Authorization", "Bearer " + whatsAppUser.TatateleToken);
-                    Newtonsoft.Json.Linq.JObject obj = new Newtonsoft.Json.Linq.JObject();
                     using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                     {
                         string templateContactMessage = "";
@@ -1537,7 +1524,6 @@ namespace ObdaRio
                     httpWebRequest.Method = "POST";
                     httpWebRequest.ContentType = "application/json";
                     httpWebRequest.Headers.Add("Authorization", "Bearer " + whatsAppUser.TatateleToken);
-                    Newtonsoft.Json.Linq.JObject obj1 = new Newtonsoft.Json.Linq.JObject();
                     using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                     {
                         Newtonsoft.Json.Linq.JObject obj = Newtonsoft.Json.Linq.JObject.Parse("{\"contacts\": [\"+" + objPendingWhatsapp.Mobile.ToString() + "\"]}");
@@ -1645,8 +1631,7 @@ namespace ObdaRio
                         IDictionary<string, object> jsonContent = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(httpResponseMessage.Content.ReadAsStringAsync().GetAwaiter().GetResult());
                         if (jsonContent.ContainsKey("id"))
                         {
-                            string idValue = jsonContent["id"].ToString();
-                            objPendingWhatsapp.MediaId = idValue;
+                            objPendingWhatsapp.MediaId = jsonContent["id"].ToString();
                             result = true;
                             err.ErrorLog("Success :- Media File Uploaded : " + objPendingWhatsapp.MediaId + ", For Type : " + objPendingWhatsapp.Type);
                         }
@@ -1685,7 +1670,6 @@ namespace ObdaRio
                     httpWebRequest.Method = "POST";
                     httpWebRequest.ContentType = "application/json";
                     httpWebRequest.Headers.Add("Authorization", "Bearer " + whatsAppUser.TatateleToken);
-                    Newtonsoft.Json.Linq.JObject obj = new Newtonsoft.Json.Linq.JObject();
                     using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                     {
                         string templateContactMessage = "";
@@ -2104,7 +2088,6 @@ namespace ObdaRio
             private string _routeid;
             private string _smscontenttype;
             private string _peid;
-            private string _dlttemplateid;
             public string URL
             {
                 get
