@@ -206,7 +206,7 @@ namespace ObdaRio
         public List<SmSSetting> ReadTosettings()
         {
             string path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-            List<SmSSetting> lstSentMail = new List<SmSSetting>();
+            List<SmSSetting> lstSetting = new List<SmSSetting>();
             try
             {
                 if (File.Exists(path + "/Documents/" + "Settings.xml"))
@@ -245,7 +245,7 @@ namespace ObdaRio
                         {
                             _Setting.Websites = node.SelectSingleNode("Websites").InnerText;
                         }
-                        lstSentMail.Add(_Setting);
+                        lstSetting.Add(_Setting);
                     }
                 }
             }
@@ -254,7 +254,7 @@ namespace ObdaRio
                 // will write error to error log text file
                 err.ErrorLog("Exception(ReadTosettings):" + ex.ToString());
             }
-            return lstSentMail;
+            return lstSetting;
         }
         /// <summary>
         /// xml node update
@@ -416,19 +416,19 @@ namespace ObdaRio
         /// <returns></returns>
         public List<PendingWHATSAPP> ReadToPendingWHATSAPP()
         {
-            List<PendingWHATSAPP> lstPendingMail = new List<PendingWHATSAPP>();
+            List<PendingWHATSAPP> lstPendingWhatsApp = new List<PendingWHATSAPP>();
 
             try
             {
                 string currentProcessPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
                 string documentfolderpath = Path.GetDirectoryName(currentProcessPath);
                 documentfolderpath = documentfolderpath + @"/Documents/PendingWhatsApp/";
-                string path1 = Path.GetDirectoryName(currentProcessPath);
-                path1 = path1 + @"/Documents/PendingWhatsBackup";
-                if (!Directory.Exists(path1))
+                string backupPath = Path.GetDirectoryName(currentProcessPath);
+                backupPath = backupPath + @"/Documents/PendingWhatsBackup";
+                if (!Directory.Exists(backupPath))
                 {
 
-                    Directory.CreateDirectory(path1);
+                    Directory.CreateDirectory(backupPath);
                 }
 
                 DirectoryInfo dInfo = new DirectoryInfo(documentfolderpath);
@@ -476,13 +476,13 @@ namespace ObdaRio
                                     if (node.SelectSingleNode("PARAMETER").InnerText != "")
                                     {
                                         XmlNodeList childNodes = node.SelectSingleNode("PARAMETER").ChildNodes;
-                                        string strParamenter = "[";
+                                        string strParameter = "[";
                                         foreach (XmlNode x1 in childNodes)
                                         {
                                             string type = "{" + @"""type"": ""text"",";
-                                            strParamenter += type + @"""text"": " + Newtonsoft.Json.JsonConvert.ToString(x1.InnerText) + "},";
+                                            strParameter += type + @"""text"": " + Newtonsoft.Json.JsonConvert.ToString(x1.InnerText) + "},";
                                         }
-                                        string s1 = strParamenter.Remove(strParamenter.Length - 1, 1);
+                                        string s1 = strParameter.Remove(strParameter.Length - 1, 1);
                                         s1 += "]";
                                         whatsapp.Parameter = s1;
                                     }
@@ -500,7 +500,7 @@ namespace ObdaRio
                                     }
 
                                     whatsapp.FilePathName = documentfolderpath + fi.Name;
-                                    lstPendingMail.Add(whatsapp);
+                                    lstPendingWhatsApp.Add(whatsapp);
                                 }
                                 if(fi.Name.Contains("_Raw_"))
                                 {
@@ -508,7 +508,7 @@ namespace ObdaRio
                                     {
                                         string name = Path.GetFileNameWithoutExtension(fi.Name);
                                         name = name + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
-                                        File.Copy(documentfolderpath + fi.Name, path1 + @"/" + name, true);
+                                        File.Copy(documentfolderpath + fi.Name, backupPath + @"/" + name, true);
                                         err.ErrorLog("Info:- " + fi + " moved " );
                                     }
                                     catch(Exception ex)
@@ -544,7 +544,7 @@ namespace ObdaRio
                 // will write error to error log text file
                 err.ErrorLog("Exception(ReadToPendingWHATSAPP):" + ex.ToString());
             }
-            return lstPendingMail;
+            return lstPendingWhatsApp;
         }
 
         /// <summary>
@@ -556,15 +556,15 @@ namespace ObdaRio
             string currentProcessPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
             string documentfolderpath = Path.GetDirectoryName(currentProcessPath);
             documentfolderpath = documentfolderpath + @"/Documents/PendingSMS/";
-            string path1 = Path.GetDirectoryName(currentProcessPath);
-            path1 = path1 + @"/Documents/PendingSMSBackup";
-            if (!Directory.Exists(path1))
+            string backupPath = Path.GetDirectoryName(currentProcessPath);
+            backupPath = backupPath + @"/Documents/PendingSMSBackup";
+            if (!Directory.Exists(backupPath))
             {
 
-                Directory.CreateDirectory(path1);
+                Directory.CreateDirectory(backupPath);
             }
 
-            List<PendingSMS> lstPendingMail = new List<PendingSMS>();
+            List<PendingSMS> lstPendingSMS = new List<PendingSMS>();
             try
             {
                 DirectoryInfo dInfo = new DirectoryInfo(documentfolderpath);
@@ -584,48 +584,48 @@ namespace ObdaRio
                                 XmlNodeList _nodeList = _xmlDoc.SelectNodes("/PendingSMS/SMS");
                                 foreach (XmlNode node in _nodeList)
                                 {
-                                    PendingSMS _mail = new PendingSMS();
+                                    PendingSMS sms = new PendingSMS();
 
                                     if (node.SelectSingleNode("SMSID").InnerText != "")
                                     {
-                                        _mail.ID = node.SelectSingleNode("SMSID").InnerText;
+                                        sms.ID = node.SelectSingleNode("SMSID").InnerText;
                                     }
                                     if (node.SelectSingleNode("MOBILE").InnerText != "")
                                     {
-                                        _mail.Mobile = node.SelectSingleNode("MOBILE").InnerText;
+                                        sms.Mobile = node.SelectSingleNode("MOBILE").InnerText;
                                     }
                                     if (node.SelectSingleNode("MSG").InnerText != "")
                                     {
-                                        _mail.Message = node.SelectSingleNode("MSG").InnerText;
+                                        sms.Message = node.SelectSingleNode("MSG").InnerText;
                                     }
                                     if (node.SelectSingleNode("TemplateId").InnerText != "")
                                     {
-                                        _mail.TemplateId = node.SelectSingleNode("TemplateId").InnerText;
+                                        sms.TemplateId = node.SelectSingleNode("TemplateId").InnerText;
                                     }
                                     if (node.SelectSingleNode("FLAG").InnerText != "")
                                     {
-                                        _mail.Flag = node.SelectSingleNode("FLAG").InnerText;
+                                        sms.Flag = node.SelectSingleNode("FLAG").InnerText;
                                     }
                                     if (node.SelectSingleNode("DATE").InnerText != "")
                                     {
-                                        _mail.Date = node.SelectSingleNode("DATE").InnerText;
+                                        sms.Date = node.SelectSingleNode("DATE").InnerText;
                                     }
                                     if (node.SelectSingleNode("SCHEDULERDATE").InnerText != "")
                                     {
-                                        _mail.SchedulerDt = node.SelectSingleNode("SCHEDULERDATE").InnerText;
+                                        sms.SchedulerDt = node.SelectSingleNode("SCHEDULERDATE").InnerText;
                                     }
                                     if (node.SelectSingleNode("PENDINGFLAG").InnerText != "")
                                     {
-                                        _mail.PendingFlag = node.SelectSingleNode("PENDINGFLAG").InnerText;
+                                        sms.PendingFlag = node.SelectSingleNode("PENDINGFLAG").InnerText;
                                     }
                                     if (node.SelectSingleNode("EXPIRYDATE").InnerText != "")
                                     {
-                                        _mail.ExpiryDate = node.SelectSingleNode("EXPIRYDATE").InnerText;
+                                        sms.ExpiryDate = node.SelectSingleNode("EXPIRYDATE").InnerText;
                                     }
 
 
-                                    _mail.FilePathName = documentfolderpath + fi.Name;
-                                    lstPendingMail.Add(_mail);
+                                    sms.FilePathName = documentfolderpath + fi.Name;
+                                    lstPendingSMS.Add(sms);
                                 }
                                 if (fi.Name.Contains("_Raw_"))
                                 {
@@ -633,7 +633,7 @@ namespace ObdaRio
                                     {
                                         string name = Path.GetFileNameWithoutExtension(fi.Name);
                                         name = name + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
-                                        File.Copy(documentfolderpath + fi.Name, path1 + @"/" + name, true);
+                                        File.Copy(documentfolderpath + fi.Name, backupPath + @"/" + name, true);
                                         File.Delete(documentfolderpath + fi.Name);
                                     }
                                     catch(Exception ex)
@@ -663,7 +663,7 @@ namespace ObdaRio
                 // will write error to error log text file
                 err.ErrorLog("Exception(ReadToPendingSMS):" + ex.ToString());
             }
-            return lstPendingMail;
+            return lstPendingSMS;
         }
 
         /// <summary>
@@ -675,15 +675,15 @@ namespace ObdaRio
              string currentProcessPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
             string documentfolderpath = Path.GetDirectoryName(currentProcessPath);
             documentfolderpath = documentfolderpath + @"/Documents/PendingTelegram/";
-            string path1 = Path.GetDirectoryName(currentProcessPath);
-            path1 = path1 + @"/Documents/PendingTelegramBackup";
-            if (!Directory.Exists(path1))
+            string backupPath = Path.GetDirectoryName(currentProcessPath);
+            backupPath = backupPath + @"/Documents/PendingTelegramBackup";
+            if (!Directory.Exists(backupPath))
             {
 
-                Directory.CreateDirectory(path1);
+                Directory.CreateDirectory(backupPath);
             }
 
-            List<PenddingTelegram> lstPendingMail = new List<PenddingTelegram>();
+            List<PenddingTelegram> lstPendingTelegram = new List<PenddingTelegram>();
             try
             {
                 DirectoryInfo dInfo = new DirectoryInfo(documentfolderpath);
@@ -702,51 +702,51 @@ namespace ObdaRio
                                 XmlNodeList _nodeList = _xmlDoc.SelectNodes("/PendingTelegram/TELEGRAM");
                                 foreach (XmlNode node in _nodeList)
                                 {
-                                    PenddingTelegram _mail = new PenddingTelegram();
+                                    PenddingTelegram telegram = new PenddingTelegram();
 
                                     if (node.SelectSingleNode("TelegramID").InnerText != "")
                                     {
-                                        _mail.TelegramID = node.SelectSingleNode("TelegramID").InnerText;
+                                        telegram.TelegramID = node.SelectSingleNode("TelegramID").InnerText;
                                     }
                                     if (node.SelectSingleNode("MOBILE").InnerText != "")
                                     {
-                                        _mail.MOBILE = node.SelectSingleNode("MOBILE").InnerText;
+                                        telegram.MOBILE = node.SelectSingleNode("MOBILE").InnerText;
                                     }
                                     if (node.SelectSingleNode("MESSAGE").InnerText != "")
                                     {
-                                        _mail.MESSAGE = node.SelectSingleNode("MESSAGE").InnerText;
+                                        telegram.MESSAGE = node.SelectSingleNode("MESSAGE").InnerText;
                                     }
                                     if (node.SelectSingleNode("FLAG").InnerText != "")
                                     {
-                                        _mail.FLAG = node.SelectSingleNode("FLAG").InnerText;
+                                        telegram.FLAG = node.SelectSingleNode("FLAG").InnerText;
                                     }
                                     if (node.SelectSingleNode("DATE").InnerText != "")
                                     {
-                                        _mail.DATE = node.SelectSingleNode("DATE").InnerText;
+                                        telegram.DATE = node.SelectSingleNode("DATE").InnerText;
                                     }
                                     if (node.SelectSingleNode("SCHEDULERDATE").InnerText != "")
                                     {
-                                        _mail.SCHEDULERDATE = node.SelectSingleNode("SCHEDULERDATE").InnerText;
+                                        telegram.SCHEDULERDATE = node.SelectSingleNode("SCHEDULERDATE").InnerText;
                                     }
                                     if (node.SelectSingleNode("PENDINGFLAG").InnerText != "")
                                     {
-                                        _mail.PENDINGFLAG = node.SelectSingleNode("PENDINGFLAG").InnerText;
+                                        telegram.PENDINGFLAG = node.SelectSingleNode("PENDINGFLAG").InnerText;
                                     }
                                     if (node.SelectSingleNode("EXPIRYDATE").InnerText != "")
                                     {
-                                        _mail.EXPIRYDATE = node.SelectSingleNode("EXPIRYDATE").InnerText;
+                                        telegram.EXPIRYDATE = node.SelectSingleNode("EXPIRYDATE").InnerText;
                                     }
                                     if (node.SelectSingleNode("TOKENID").InnerText != "")
                                     {
-                                        _mail.TOKENID = node.SelectSingleNode("TOKENID").InnerText;
+                                        telegram.TOKENID = node.SelectSingleNode("TOKENID").InnerText;
                                     }
                                     if (node.SelectSingleNode("CHATID").InnerText != "")
                                     {
-                                        _mail.CHATID = node.SelectSingleNode("CHATID").InnerText;
+                                        telegram.CHATID = node.SelectSingleNode("CHATID").InnerText;
                                     }
 
-                                    _mail.FilePathName = documentfolderpath + fi.Name;
-                                    lstPendingMail.Add(_mail);
+                                    telegram.FilePathName = documentfolderpath + fi.Name;
+                                    lstPendingTelegram.Add(telegram);
                                 }
                             
                                 if (fi.Name.Contains("_Raw_"))
@@ -755,7 +755,7 @@ namespace ObdaRio
                                     {
                                         string name = Path.GetFileNameWithoutExtension(fi.Name);
                                         name = name + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
-                                        File.Copy(documentfolderpath + fi.Name, path1 + @"/" + name, true);
+                                        File.Copy(documentfolderpath + fi.Name, backupPath + @"/" + name, true);
                                         File.Delete(documentfolderpath + fi.Name);
                                     }
                                     catch(Exception ex)
@@ -785,7 +785,7 @@ namespace ObdaRio
                 // will write error to error log text file
                 err.ErrorLog("Exception(ReadToPendingTeleGram):" + ex.ToString());
             }
-            return lstPendingMail;
+            return lstPendingTelegram;
         }
 
         /// <summary>
@@ -1028,14 +1028,14 @@ namespace ObdaRio
             bool _return = false;
             try
             {
-                string WhatsAppTextDoc = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                string pendingSmsFileNameSent = string.Empty;
-                WhatsAppTextDoc = WhatsAppTextDoc + @"/Documents/PendingWhatsApp/" + path;
+                string folderPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+                string fileName = string.Empty;
+                folderPath = folderPath + @"/Documents/PendingWhatsApp/" + path;
                 
-                if (WhatsAppTextDoc.Contains("Not"))
+                if (folderPath.Contains("Not"))
                 {
-                    pendingSmsFileNameSent = "NotSentWHATSAPP_" + DateTime.Today.ToString("dd-MMM-yyyy") + ".xml";
-                    path = WhatsAppTextDoc + pendingSmsFileNameSent;
+                    fileName = "NotSentWHATSAPP_" + DateTime.Today.ToString("dd-MMM-yyyy") + ".xml";
+                    path = folderPath + fileName;
                     if (!File.Exists(path))
                     {
                         XmlDocument xml = new XmlDocument();
@@ -1046,8 +1046,8 @@ namespace ObdaRio
                 }
                 else
                 {
-                    pendingSmsFileNameSent = "WHATSAPPSent_" + DateTime.Today.ToString("dd-MMM-yyyy") + ".xml";
-                    path = WhatsAppTextDoc + pendingSmsFileNameSent;
+                    fileName = "WHATSAPPSent_" + DateTime.Today.ToString("dd-MMM-yyyy") + ".xml";
+                    path = folderPath + fileName;
                     if (!File.Exists(path))
                     {
                         XmlDocument xml = new XmlDocument();

@@ -140,9 +140,9 @@ namespace ObdaRio
                                             }
                                             else
                                             {
-                                                var dateTime = Path.GetFileNameWithoutExtension(File.Name);
-                                                dateTime = dateTime + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
-                                                System.IO.File.Copy(directoryPath + File.Name, errorFilesPath + "/" + dateTime, true);
+                                                var name = Path.GetFileNameWithoutExtension(File.Name);
+                                                name = name + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
+                                                System.IO.File.Copy(directoryPath + File.Name, errorFilesPath + "/" + name, true);
                                                 System.IO.File.Delete(directoryPath + File.Name);
                                                 flagExceptionHandleother = false;
                                             }
@@ -160,9 +160,9 @@ namespace ObdaRio
                                         {
                                             try
                                             {
-                                                var dateTime = Path.GetFileNameWithoutExtension(File.Name);
-                                                dateTime = dateTime + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
-                                                System.IO.File.Copy(directoryPath + File.Name, backupPath + "/" + dateTime, true);
+                                                var name = Path.GetFileNameWithoutExtension(File.Name);
+                                                name = name + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
+                                                System.IO.File.Copy(directoryPath + File.Name, backupPath + "/" + name, true);
                                                 System.IO.File.Delete(directoryPath + File.Name);
                                             }
                                             catch (Exception ex)
@@ -243,9 +243,9 @@ namespace ObdaRio
                         {
                             try
                             {
-                                var dateTime = Path.GetFileNameWithoutExtension(rawFile.Name);
-                                dateTime = dateTime + "_" + DateTime.Now.ToString("mmssfff") + ".xml";
-                                System.IO.File.Copy(rawFilesPath + rawFile.Name, destPath + "/" + dateTime, true);
+                                var name = Path.GetFileNameWithoutExtension(rawFile.Name);
+                                name = name + "_" + DateTime.Now.ToString("mmssfff") + ".xml";
+                                System.IO.File.Copy(rawFilesPath + rawFile.Name, destPath + "/" + name, true);
                                 System.IO.File.Delete(rawFilesPath + rawFile.Name);
                             }
                             catch (Exception ex)
@@ -277,13 +277,13 @@ namespace ObdaRio
         private bool SenMail(PendingMail objPendingMail)
         {
             string isDebug = System.Configuration.ConfigurationManager.AppSettings["IsDebug"];
-            bool sms = false;
+            bool result = false;
             try
             {
                 err.ErrorLog("Info:- Start SenMail Method");
-                string mailbody;
+                string connectionString;
                 string psw = "";
-                string gmail = "";
+                string userName = "";
                 string hostname = "";
                 string port = "";
                 string noreplymail = string.Empty;
@@ -293,7 +293,7 @@ namespace ObdaRio
                 bool enableSsl = false;
 
                 IniFile uploadPath1 = new IniFile(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "/Documents/UploadPath.ini");
-                mailbody = uploadPath1.IniReadValue("Info", "ConnectionString");
+                connectionString = uploadPath1.IniReadValue("Info", "ConnectionString");
                 FromMail = uploadPath1.IniReadValue("Info", "emailid");
                 noreplymail = uploadPath1.IniReadValue("Info", "noreplymail");
                 if (noreplymail != "")
@@ -309,11 +309,11 @@ namespace ObdaRio
                 {
                     err.ErrorLog("Info:- UploadPath INI Read File Values Line No 571");
                 }
-                if (!String.IsNullOrEmpty(mailbody))
+                if (!String.IsNullOrEmpty(connectionString))
                 {
                     string query = "select Id,Name from settings";
                     System.Data.DataTable dTable = new System.Data.DataTable();
-                    using (System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(mailbody))
+                    using (System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connectionString))
                     {
                         System.Data.SqlClient.SqlDataAdapter adapter = new System.Data.SqlClient.SqlDataAdapter();
                         System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(query, conn);
@@ -327,7 +327,7 @@ namespace ObdaRio
                     {
                         if (dTable.Rows[t][0].ToString() == "SMTPUSERNAME")
                         {
-                            gmail = dTable.Rows[t][1].ToString();
+                            userName = dTable.Rows[t][1].ToString();
                         }
                         if (dTable.Rows[t][0].ToString() == "SMTPPASSWORD")
                         {
@@ -349,7 +349,7 @@ namespace ObdaRio
                 }
                 else
                 {
-                    gmail = uploadPath1.IniReadValue("Info", "emailid");
+                    userName = uploadPath1.IniReadValue("Info", "emailid");
                     psw = uploadPath1.IniReadValue("Info", "emailpwd");
                     hostname = uploadPath1.IniReadValue("Info", "hostname");
                     port = uploadPath1.IniReadValue("Info", "smtpport");
@@ -481,8 +481,8 @@ namespace ObdaRio
                     client.Host = hostname;
                     err.ErrorLog("UseDefaultCredentials");
                     client.UseDefaultCredentials = false;
-                    err.ErrorLog("Credentials = " + gmail);
-                    client.Credentials = new System.Net.NetworkCredential(gmail, psw);
+                    err.ErrorLog("Credentials = " + userName);
+                    client.Credentials = new System.Net.NetworkCredential(userName, psw);
 
                     if (enableSsl)
                     {
@@ -504,7 +504,7 @@ namespace ObdaRio
                 }
                 err.ErrorLog("Before Send");
                 client.Send(msg);
-                sms = true;
+                result = true;
                 flagExceptionHandle = true;
                 flagExceptionHandlePendingMailXml = true;
                 err.ErrorLog("Info:- END SenMail Method");
@@ -512,13 +512,13 @@ namespace ObdaRio
             catch (System.Net.Sockets.SocketException e)
             {
                 err.ErrorLog("SocketException(Mailing) :" + e.ToString());
-                sms = false;
+                result = false;
                 flagExceptionHandle = false;
             }
             catch (System.Net.Mail.SmtpException e)
             {
                 err.ErrorLog("SocketException(Mailing) :" + e.ToString());
-                sms = false;
+                result = false;
                 flagExceptionHandle = false;
 
                 System.Net.Sockets.SocketException socketException = e.InnerException as System.Net.Sockets.SocketException;
@@ -561,7 +561,7 @@ namespace ObdaRio
                 err.ErrorAlertLog("(SenMail)Failure sending To mail ID :" + objPendingMail.MailTo);
                 err.ErrorAlertLog("(SenMail)Failure sending CC mail ID :" + objPendingMail.MailCC);
                 err.ErrorAlertLog("(SenMail)Failure sending mail Body :" + objPendingMail.MailBody);
-                sms = true;
+                result = true;
                 flagExceptionHandle = false;
                 flagExceptionHandleother = true;
                 flagExceptionHandlePendingMailXml = true;
@@ -570,7 +570,7 @@ namespace ObdaRio
                     err.ErrorLog("Info:- Exception Line No 887");
                 }
             }
-            return sms;
+            return result;
         }
 
         public void WriteToPendingXML()
@@ -578,16 +578,16 @@ namespace ObdaRio
             try
             {
                 err.ErrorLog("WriteToPendingXML ErrorAlert Start");
-                string gmail = "";
+                string emailId = "";
                 string uploadPath = "";
                 uploadPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 IniFile uploadPath1 = new IniFile(uploadPath + "/Documents/UploadPath.ini");
-                gmail = uploadPath1.IniReadValue("Info", "emailid");
+                emailId = uploadPath1.IniReadValue("Info", "emailid");
                 PendingMail objPendingMail = new PendingMail();
                 objPendingMail.ID = "1";
                 objPendingMail.ScheduledDateTime = DateTime.Now.ToString();
-                objPendingMail.MailFrom = gmail;
-                objPendingMail.MailTo = gmail;
+                objPendingMail.MailFrom = emailId;
+                objPendingMail.MailTo = emailId;
                 objPendingMail.MailCC = "";
                 objPendingMail.MailBCC = "";
                 err.ErrorLog("WriteToPendingXML ErrorAlert MailAttachmentsPath = " + uploadPath + "/Documents");
@@ -805,14 +805,14 @@ namespace ObdaRio
                 err.ErrorLog("Info:- Start zipWhatsAppMessages");
                 string exeFile = System.Reflection.Assembly.GetExecutingAssembly().Location;
                 string uploadPath = Path.GetDirectoryName(exeFile);
-                var getfolder = new[] { uploadPath + "/Documents/PendingWhatsApp/Not Sent", uploadPath + "/Documents/PendingWhatsApp/Sent" };
-                for (int i = 0; i < getfolder.Length; i++)
+                var folders = new[] { uploadPath + "/Documents/PendingWhatsApp/Not Sent", uploadPath + "/Documents/PendingWhatsApp/Sent" };
+                for (int i = 0; i < folders.Length; i++)
                 {
-                    if (Directory.GetFiles(getfolder[i], "*.xml").Length >= 1)
+                    if (Directory.GetFiles(folders[i], "*.xml").Length >= 1)
                     {
                         string date = DateTime.Now.ToString("dd-MM-yyyy-HHmmss");
-                        string zipPath = getfolder[i] + "/" + date + ".zip";
-                        string sPath = getfolder[i];
+                        string zipPath = folders[i] + "/" + date + ".zip";
+                        string sPath = folders[i];
                         if (Directory.GetFiles(sPath, "*.xml").Length >= 1)
                         {
                             using (System.IO.Compression.ZipArchive newFile = System.IO.Compression.ZipFile.Open(zipPath, System.IO.Compression.ZipArchiveMode.Create))
@@ -902,8 +902,8 @@ namespace ObdaRio
                         List<string> notSentMobile = new List<string>();
                         if (!string.IsNullOrEmpty(objPendingSMS.Mobile))
                         {
-                            string[] validMobileNumber = objPendingSMS.Mobile.Split(',');
-                            foreach (string mobile in validMobileNumber)
+                            string[] mobileNumbers = objPendingSMS.Mobile.Split(',');
+                            foreach (string mobile in mobileNumbers)
                             {
                                 if (!string.IsNullOrEmpty(mobile))
                                 {
@@ -995,16 +995,16 @@ namespace ObdaRio
                             {
                                 Newtonsoft.Json.Linq.JObject obj = Newtonsoft.Json.Linq.JObject.Parse(readResponse);
                                 result = true;
-                                var w1 = obj.First.First.First.First.Next.Last.ToString();
-                                if (w1 == "valid")
+                                var status = obj.First.First.First.First.Next.Last.ToString();
+                                if (status == "valid")
                                 {
                                     return true;
                                 }
-                                else if (w1 == "processing")
+                                else if (status == "processing")
                                 {
                                     continue;
                                 }
-                                else if (w1 == "invalid")
+                                else if (status == "invalid")
                                 {
                                     return false;
                                 }
@@ -2006,14 +2006,14 @@ namespace ObdaRio
             public WhatsAppUser()
             {
                 WriteToLog err = new WriteToLog();
-                IniFile uploadPath1 = new IniFile(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "/Documents/WhatsAppData.ini");
-                _WhatsappProvider = uploadPath1.IniReadValue("Setting", "WhatsappProvider");
-                if (uploadPath1.IniReadValue("Setting", "APIBASEDSENDER") != "0")
+                IniFile whatsAppData = new IniFile(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "/Documents/WhatsAppData.ini");
+                _WhatsappProvider = whatsAppData.IniReadValue("Setting", "WhatsappProvider");
+                if (whatsAppData.IniReadValue("Setting", "APIBASEDSENDER") != "0")
                 {
                     try
                     {
                         err.ErrorLog("Info:- Reading WHATSAPP Details API Based");
-                        var post = uploadPath1.IniReadValue("Setting", "FETCHSENDERAPI");
+                        var post = whatsAppData.IniReadValue("Setting", "FETCHSENDERAPI");
                         var request = (HttpWebRequest)WebRequest.Create(post);
                         request.Referer = post;
                         request.ContentType = "application/json";
@@ -2025,11 +2025,11 @@ namespace ObdaRio
                             using (StreamReader responseReader = new StreamReader(webStream))
                             {
                                 string response = responseReader.ReadToEnd();
-                                Newtonsoft.Json.Linq.JArray sesaData = (Newtonsoft.Json.Linq.JArray)Newtonsoft.Json.Linq.JObject.Parse(response)["WhatsAppData"]["Table"];
-                                _username = sesaData[0]["UserName"].ToString();
-                                _password = sesaData[0]["Passwords"].ToString();
-                                _endpoint = sesaData[0]["EndsPoint"].ToString();
-                                _namespace = sesaData[0]["NameSpaces"].ToString();
+                                Newtonsoft.Json.Linq.JArray senderData = (Newtonsoft.Json.Linq.JArray)Newtonsoft.Json.Linq.JObject.Parse(response)["WhatsAppData"]["Table"];
+                                _username = senderData[0]["UserName"].ToString();
+                                _password = senderData[0]["Passwords"].ToString();
+                                _endpoint = senderData[0]["EndsPoint"].ToString();
+                                _namespace = senderData[0]["NameSpaces"].ToString();
 
                             }
                         }
@@ -2042,36 +2042,36 @@ namespace ObdaRio
                             }
                             err.ErrorLog("Info:- Error in Reading WHATSAPP Details API Based" + ex.ToString());
                             err.ErrorLog("Info:- Reading WHATSAPP Details INI Based, Error in API Call");
-                            _username = uploadPath1.IniReadValue("Credentials", "username");
-                            _password = uploadPath1.IniReadValue("Credentials", "password");
-                            _endpoint = uploadPath1.IniReadValue("Credentials", "endpoint");
-                            _namespace = uploadPath1.IniReadValue("Credentials", "namespace");
+                            _username = whatsAppData.IniReadValue("Credentials", "username");
+                            _password = whatsAppData.IniReadValue("Credentials", "password");
+                            _endpoint = whatsAppData.IniReadValue("Credentials", "endpoint");
+                            _namespace = whatsAppData.IniReadValue("Credentials", "namespace");
                         }
                     }
                     catch (Exception e)
                     {
                         err.ErrorLog("Info:- Error in Reading WHATSAPP Details API Based" + e.ToString());
                         err.ErrorLog("Info:- Reading WHATSAPP Details INI Based, Error in API Call");
-                        _username = uploadPath1.IniReadValue("Credentials", "username");
-                        _password = uploadPath1.IniReadValue("Credentials", "password");
-                        _endpoint = uploadPath1.IniReadValue("Credentials", "endpoint");
-                        _namespace = uploadPath1.IniReadValue("Credentials", "namespace");
+                        _username = whatsAppData.IniReadValue("Credentials", "username");
+                        _password = whatsAppData.IniReadValue("Credentials", "password");
+                        _endpoint = whatsAppData.IniReadValue("Credentials", "endpoint");
+                        _namespace = whatsAppData.IniReadValue("Credentials", "namespace");
                     }
                 }
                 else
                 {
 
                     err.ErrorLog("Info:- Reading WHATSAPP Details INI Based");
-                    _username = uploadPath1.IniReadValue("Credentials", "username");
-                    _password = uploadPath1.IniReadValue("Credentials", "password");
-                    _endpoint = uploadPath1.IniReadValue("Credentials", "endpoint");
-                    _namespace = uploadPath1.IniReadValue("Credentials", "namespace");
-                    _Tatateleendpoint = uploadPath1.IniReadValue("TATATELE", "Tatateleendpoint");
-                    _TatateleToken = uploadPath1.IniReadValue("TATATELE", "TatateleToken");
+                    _username = whatsAppData.IniReadValue("Credentials", "username");
+                    _password = whatsAppData.IniReadValue("Credentials", "password");
+                    _endpoint = whatsAppData.IniReadValue("Credentials", "endpoint");
+                    _namespace = whatsAppData.IniReadValue("Credentials", "namespace");
+                    _Tatateleendpoint = whatsAppData.IniReadValue("TATATELE", "Tatateleendpoint");
+                    _TatateleToken = whatsAppData.IniReadValue("TATATELE", "TatateleToken");
                     if (_WhatsappProvider == "TATATELE")
                     {
-                        _username = uploadPath1.IniReadValue("TATATELE", "username");
-                        _password = uploadPath1.IniReadValue("TATATELE", "password");
+                        _username = whatsAppData.IniReadValue("TATATELE", "username");
+                        _password = whatsAppData.IniReadValue("TATATELE", "password");
                     }
                 }
             }
@@ -2132,7 +2132,6 @@ namespace ObdaRio
             }
             public SMSSetting()
             {
-                WriteToLog err = new WriteToLog();
                 IniFile uploadPath1 = new IniFile(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "/Documents/UploadPath.ini");
                 _url = uploadPath1.IniReadValue("SMS", "URL");
                 _apikey = uploadPath1.IniReadValue("SMS", "API_Key");
