@@ -1287,7 +1287,7 @@ namespace ObdaRio
             return result;
         }
         /*Telegram function ended*/
-        #endregion "Telegram"
+        #endregion
         #region "Telegram"
         private void Telegram()
         {
