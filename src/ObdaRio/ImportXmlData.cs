@@ -1032,7 +1032,7 @@ namespace ObdaRio
                 string fileName = string.Empty;
                 folderPath = folderPath + @"/Documents/PendingWhatsApp/" + path;
                 
-                if (folderPath.Contains("Not"))
+                if (path.Contains("Not"))
                 {
                     fileName = "NotSentWHATSAPP_" + DateTime.Today.ToString("dd-MMM-yyyy") + ".xml";
                     path = folderPath + fileName;

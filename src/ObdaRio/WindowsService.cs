@@ -358,8 +358,9 @@ namespace ObdaRio
                         err.ErrorLog("Info:- UploadPath INI Read File Values Line No 634");
                     }
                 }
-                MailMessage msg = new MailMessage();
-                SmtpClient client = new SmtpClient();
+                using MailMessage msg = new MailMessage();
+                using SmtpClient client = new SmtpClient();
+                using AttachmentCollection attachments = msg.Attachments; //closes the attachment files, which Mono's MailMessage.Dispose leaves open
                 if (noreply)
                 {
                     msg.From = new MailAddress(FromMail);
@@ -1346,6 +1347,7 @@ namespace ObdaRio
                         else
                         {
                             err.ErrorLog("Info:- Telegram Not Sent");
+                            LXml.deleteTeleNode(objPenddingTelegram.FilePathName, objPenddingTelegram);
                             objPenddingTelegram.PENDINGFLAG = "TRUE";
                             LXml.insertteleXmlNode("NotSent/" + "TelegramNotSent", objPenddingTelegram);
                         }
@@ -1592,14 +1594,14 @@ namespace ObdaRio
                                 mimeType = "application/octet-stream";
                                 break;
                         }
-                        System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
+                        using System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
                         System.Net.Http.HttpRequestMessage httpRequestMessage = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post,
                             whatsAppUser.Tatateleendpoint + "/media");
                         httpRequestMessage.Headers.Add("accept", "application/json");
                         httpRequestMessage.Headers.Add("Authorization", "Bearer " + whatsAppUser.TatateleToken);
 
                         System.Net.Http.MultipartFormDataContent form = new System.Net.Http.MultipartFormDataContent();
-                        var fileContent = new System.Net.Http.StreamContent(new FileStream(objPendingWhatsapp.Path, FileMode.Open, FileAccess.Read)); //ImagePath
+                        using var fileContent = new System.Net.Http.StreamContent(new FileStream(objPendingWhatsapp.Path, FileMode.Open, FileAccess.Read)); //ImagePath
                         if (objPendingWhatsapp.Type.ToUpper() == "DOCUMENT")
                         {
                             fileContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(mimeType);
@@ -1623,7 +1625,7 @@ namespace ObdaRio
                         }
                         else
                         {
-                            form.Add(new System.Net.Http.StreamContent(File.OpenRead(objPendingWhatsapp.Path)), "file", objPendingWhatsapp.Path);
+                            form.Add(fileContent, "file", objPendingWhatsapp.Path);
                         }                       
                         httpRequestMessage.Content = form;
                         System.Net.Http.HttpResponseMessage httpResponseMessage = client.SendAsync(httpRequestMessage).GetAwaiter().GetResult();

@@ -16,9 +16,11 @@ namespace ObdaRio.Tests
         [Fact]
         public void MailsOfAPendingFileArriveLeaveItAndStandInMailSent()
         {
+            string report = Path.Combine(Scratch, "report.txt");
+            File.WriteAllText(report, "report");
             Write("PendingMail/mails.xml", "<PendingMail>" +
                   MailXml("1", "a@example.com;b@example.com", "First subject", "Hello {{b}}one{{/b}}", cc: "c@example.com") +
-                  MailXml("2", "d@example.com, e@example.com", "Second subject", "two") + "</PendingMail>");
+                  MailXml("2", "d@example.com, e@example.com", "Second subject", "two", mailAs: "attachment", format: "text", attachments: report) + "</PendingMail>");
 
             RunCycle();
 
@@ -29,6 +31,8 @@ namespace ObdaRio.Tests
             Assert.Contains("Cc: c@example.com", first);
             Assert.Contains("<p>Hello <b>one</b> </p>", first);
             Assert.Contains("X-RcptTo: d@example.com, e@example.com", mails.Single(m => m.Contains("Subject: Second subject")));
+            Assert.Contains("filename=report.txt", mails.Single(m => m.Contains("Subject: Second subject")));
+            AssertClosed(report);
             Assert.DoesNotContain("<Mail>", Read("PendingMail/mails.xml"));
             string sent = Read("MailSent.xml");
             Assert.Contains("<ID>1</ID>", sent);

@@ -74,6 +74,7 @@ namespace ObdaRio.Tests
             Assert.DoesNotContain("<TelegramID>4</TelegramID>", sent);
             Assert.Contains("<PENDINGFLAG>TRUE</PENDINGFLAG>", notSent);
             Assert.DoesNotContain("<TelegramID>1</TelegramID>", Read("PendingTelegram/telegram.xml"));
+            Assert.DoesNotContain("<TelegramID>4</TelegramID>", Read("PendingTelegram/telegram.xml"));
         }
 
         [Fact]

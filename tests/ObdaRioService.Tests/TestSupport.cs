@@ -31,7 +31,7 @@ namespace ObdaRio.Tests
             Directory.CreateDirectory(Scratch);
         }
 
-        private static void CopyFolder(string source, string target)
+        protected static void CopyFolder(string source, string target)
         {
             Directory.CreateDirectory(target);
             foreach (string file in Directory.GetFiles(source))
@@ -71,6 +71,12 @@ namespace ObdaRio.Tests
             FileInfo[] listed = new DirectoryInfo(Path.Combine(Documents, folder)).GetFiles("x*.xml");
             File.WriteAllText(listed[0].FullName, incomplete);
             File.WriteAllText(listed[1].FullName, complete);
+        }
+
+        /// <summary>Fails while a handle to the file is open: Mono refuses an exclusive open then.</summary>
+        protected static void AssertClosed(string path)
+        {
+            File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
 
         protected string Read(string relativePath)

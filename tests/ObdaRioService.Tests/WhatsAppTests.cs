@@ -88,19 +88,48 @@ namespace ObdaRio.Tests
             Settings("WHATSAPP", provider: "TATATELE");
             string document = Path.Combine(Scratch, "invoice.pdf");
             File.WriteAllText(document, "%PDF-1.4 invoice");
+            string audio = Path.Combine(Scratch, "song.mp3");
+            File.WriteAllText(audio, "ID3");
             Write("PendingWhatsApp/wa.xml", "<PendingWhatsApp>" + WhatsAppXml("1", "919800000001", "invoice", "document", "<P1>42</P1>", document, "invoice.pdf") +
+                  WhatsAppXml("3", "919800000003", "tune", "audio", "<P1>1</P1>", audio, "song.mp3") +
                   WhatsAppXml("2", "919800000002", "invoice", "document", "<P1>43</P1>", Path.Combine(Scratch, "absent.pdf"), "absent.pdf") + "</PendingWhatsApp>");
 
             RunCycle();
 
-            var upload = Assert.Single(Records("tatatele-media"));
+            AssertClosed(document);
+            AssertClosed(audio);
+            var uploads = Records("tatatele-media");
+            Assert.Equal(2, uploads.Count);
+            var upload = uploads[0];
             Assert.Equal("invoice.pdf", (string)upload["filename"]);
-            var message = Assert.Single(Records("tatatele"))["message"];
+            var messages = Records("tatatele");
+            Assert.Equal(2, messages.Count);
+            var message = messages[0]["message"];
             Assert.Equal("+919800000001", (string)message["to"]);
             Assert.Equal((string)upload["id"], (string)message["template"]["components"][0]["parameters"][0]["document"]["id"]);
             Assert.Equal("42", (string)message["template"]["components"][1]["parameters"][0]["text"]);
             Assert.Contains("<TYPE>document</TYPE>", Read("PendingWhatsApp/Sent/WHATSAPPSent_" + Today + ".xml"));
             Assert.Contains("<SMSID>2</SMSID>", Read("PendingWhatsApp/Not Sent/NotSentWHATSAPP_" + Today + ".xml"));
+        }
+
+        [Fact]
+        public void SentMessageIsRecordedAsSentWhenTheServiceFolderNameHoldsNot()
+        {
+            Settings("WHATSAPP");
+            Write("PendingWhatsApp/wa.xml", "<PendingWhatsApp>" + WhatsAppXml("1", "919800000001", "greeting", "text") + "</PendingWhatsApp>");
+            string folder = Path.Combine(Scratch, "Notes");
+            CopyFolder(Path.GetDirectoryName(Documents), folder);
+            AppDomain domain = AppDomain.CreateDomain("Notes", null, new AppDomainSetup { ApplicationBase = folder });
+
+            domain.DoCallBack(RunCycleInItsDomain);
+            AppDomain.Unload(domain);
+
+            Assert.Contains("<SMSID>1</SMSID>", File.ReadAllText(Path.Combine(folder, "Documents/PendingWhatsApp/Sent/WHATSAPPSent_" + Today + ".xml")));
+        }
+
+        private static void RunCycleInItsDomain()
+        {
+            new ObdaRioService();
         }
 
         [Fact]
